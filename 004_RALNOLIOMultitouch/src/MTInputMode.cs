@@ -1,0 +1,8 @@
+namespace RALNOLIO.Multitouch
+{
+	public enum MTInputMode
+	{
+		DEFAULT_MODE,
+		SYSTEM_MODE
+	}
+}

@@ -292,6 +292,7 @@ public class CreateObjects : MonoBehaviour {
 
     void OnApplicationQuit()
     {
+        AsynchronousSocket.Stop();
     }
 
     public void Init(int type)

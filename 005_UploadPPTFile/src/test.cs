@@ -34,6 +34,10 @@ public class GetDataJson
     private static string jsonContentDir;
 
     public static List<int> UidOfUser;
+    // The viewer's lists: b_id and of_id per entry (getUidOfUser), title per entry (getDirTitleString).
+    public static List<int> bidList = new List<int>();
+    public static List<int> ofidList { get { return UidOfUser; } }
+    public static List<string> dirTitleString = new List<string>();
     public static Dictionary<int, string> PidAndHash;
 
     public static List<BidAndFileName> lstBidAndName;
@@ -66,13 +70,14 @@ public class GetDataJson
     }
 
     /// <summary>
-    /// Replaces UidOfUser with one of_id per entry under "dir_data"; a missing "dir_data" key makes
-    /// the cast yield null and Count throws.
+    /// Replaces UidOfUser and bidList with one of_id and one b_id per entry under "dir_data"; a
+    /// missing "dir_data" key makes the cast yield null and Count throws.
     /// </summary>
     public static void getUidOfUser()
     {
         JObject myObject = (JObject)JsonConvert.DeserializeObject(jsonContentDir);
         UidOfUser.Clear();
+        bidList.Clear();
         if (myObject!=null)
         {
             JArray jsonArrDir =(JArray) myObject["dir_data"] ;
@@ -81,6 +86,7 @@ public class GetDataJson
                 for (int i = 0; i < jsonArrDir.Count; i++)
                 {
                     UidOfUser.Add(Convert.ToInt32(jsonArrDir[i]["of_id"].ToString()));
+                    bidList.Add(Convert.ToInt32(jsonArrDir[i]["b_id"].ToString()));
                 }
             }
         }
@@ -94,6 +100,7 @@ public class GetDataJson
     {
         JObject myObject = (JObject)JsonConvert.DeserializeObject(jsonContentDir);
         lstBidAndName.Clear();
+        dirTitleString.Clear();
         if (myObject != null)
         {
             JArray jsonArrDir = (JArray)myObject["dir_data"];
@@ -104,6 +111,7 @@ public class GetDataJson
                     int bid = int.Parse(jsonArrDir[i]["b_id"].ToString());
                     BidAndFileName pidAndHash = new BidAndFileName(bid, jsonArrDir[i]["file_title"].ToString());
                     lstBidAndName.Add(pidAndHash);
+                    dirTitleString.Add(pidAndHash.fileName);
                 }
             }
         }

@@ -6,12 +6,15 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
+        // Every object in creation order, prefabs (assets) included; Find only sees active scene objects.
         internal static readonly List<GameObject> all = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
+        internal bool isAsset;
 
         public string tag = "Untagged";
         public int layer;
-        public bool activeSelf { get; private set; }
+        public bool activeSelf { get; internal set; }
+        public Transform transform { get; private set; }
 
         public GameObject() : this("New Game Object") { }
 
@@ -19,28 +22,51 @@ namespace UnityEngine
         {
             this.name = name;
             activeSelf = true;
+            transform = new Transform();
+            transform.gameObject = this;
+            components.Add(transform);
             all.Add(this);
         }
 
-        public bool activeInHierarchy { get { return activeSelf && !destroyed; } }
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!activeSelf || destroyed) return false;
+                Transform p = transform.parent;
+                return p == null ? !isAsset : p.gameObject.activeInHierarchy;
+            }
+        }
 
         public void SetActive(bool value)
         {
             activeSelf = value;
+            Host.Refresh(this);
         }
 
+        // Active objects only.
         public static GameObject Find(string name)
         {
-            foreach (GameObject g in all)
+            foreach (GameObject g in all.ToArray())
                 if (g.name == name && g.activeInHierarchy) return g;
             return null;
         }
 
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return all.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        }
+
         public Component AddComponent(Type type)
         {
-            Component c = (Component)Activator.CreateInstance(type);
+            Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            if (c is MonoBehaviour) Host.behaviours.Add((MonoBehaviour)c);
+            c.OnAdded();
+            Host.Refresh(this);
             return c;
         }
 
@@ -73,20 +99,98 @@ namespace UnityEngine
             return (T)GetComponent(typeof(T));
         }
 
-        internal override void OnDestroyObject()
+        public T[] GetComponents<T>() where T : Component
         {
-            base.OnDestroyObject();
-            foreach (Component c in components) c.destroyed = true;
-            all.Remove(this);
+            return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)c).ToArray();
+        }
+
+        public T GetComponentInChildren<T>() where T : Component
+        {
+            T[] found = GetComponentsInChildren<T>();
+            return found.Length > 0 ? found[0] : null;
+        }
+
+        public T[] GetComponentsInChildren<T>() where T : Component
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        // This object and every descendant, depth first; inactive ones only when asked.
+        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+        {
+            List<T> found = new List<T>();
+            Collect(this, includeInactive, found);
+            return found.ToArray();
+        }
+
+        static void Collect<T>(GameObject g, bool includeInactive, List<T> found) where T : Component
+        {
+            if (!includeInactive && !g.activeInHierarchy) return;
+            found.AddRange(g.GetComponents<T>());
+            foreach (Transform child in g.transform.children.ToArray())
+                Collect(child.gameObject, includeInactive, found);
+        }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public void SendMessage(string methodName)
+        {
+            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        }
+
+        // Reaches the method (private too) on every MonoBehaviour of this object, with the argument.
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour && !c.destroyed && Host.Call((MonoBehaviour)c, methodName, value, true))
+                    received = true;
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed) return;
+            transform.Detach();
+            DestroyTree(this);
+        }
+
+        static void DestroyTree(GameObject g)
+        {
+            foreach (Transform child in g.transform.children.ToArray())
+                DestroyTree(child.gameObject);
+            foreach (Component c in g.components.ToArray())
+                if (!(c is Transform)) c.DestroyNow();
+            g.destroyed = true;
+            g.transform.destroyed = true;
+            all.Remove(g);
         }
 
         // Types named by string are looked up in every loaded assembly, as Unity looks in the project's scripts.
+        static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
+
         internal static Type FindType(string className)
         {
+            Type found;
+            if (typesByName.TryGetValue(className, out found)) return found;
             foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                foreach (Type t in a.GetTypes())
-                    if ((t.Name == className || t.FullName == className) && typeof(Component).IsAssignableFrom(t))
-                        return t;
+            {
+                Type[] types;
+                try { types = a.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (Type t in types)
+                    if (t != null && (t.Name == className || t.FullName == className) && typeof(Component).IsAssignableFrom(t))
+                        return typesByName[className] = t;
+            }
             throw new ArgumentException("no component type " + className);
         }
     }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System;
 using System.Threading;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Polls the logical drive list on a worker thread. When a new drive appears it collects matching

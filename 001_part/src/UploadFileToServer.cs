@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Sends one file as a multipart POST on its own thread. It then polls the server each second and

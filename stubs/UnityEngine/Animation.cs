@@ -75,7 +75,7 @@ namespace UnityEngine
             {
                 if (!s.enabled) continue;
                 s.time += deltaTime * s.speed;
-                if ((s.speed > 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f))
+                if ((s.speed > 0f && s.time >= s.length - 1e-4f) || (s.speed < 0f && s.time <= 1e-4f))
                 {
                     s.enabled = false;
                     s.time = 0f;

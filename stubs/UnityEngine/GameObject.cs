@@ -49,7 +49,7 @@ namespace UnityEngine
         // Active objects only.
         public static GameObject Find(string name)
         {
-            foreach (GameObject g in all.ToArray())
+            foreach (GameObject g in all)
                 if (g.name == name && g.activeInHierarchy) return g;
             return null;
         }

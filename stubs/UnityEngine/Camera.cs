@@ -13,7 +13,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public int cullingMask = -1;
-        public float depth;
 
         // The enabled camera tagged MainCamera.
         public static Camera main
@@ -28,10 +27,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // Half the view's height at the given distance in front of the camera.
         float HalfHeight(float distance)
@@ -76,36 +71,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~4;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
-        }
-
-        // The nearest collider hit on the layers in the mask.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-        {
-            RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
-            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
-            return hits.Length > 0;
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float distance)
-        {
-            return RaycastAll(ray, distance, DefaultRaycastLayers);
-        }
-
         // Every enabled collider of an active object hit on the layers in the mask, nearest first.
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
@@ -182,7 +147,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     // Only its box: there is no geometry to draw.

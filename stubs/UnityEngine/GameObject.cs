@@ -54,11 +54,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return all.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
-
         public Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -102,12 +97,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() where T : Component
         {
             return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)c).ToArray();
-        }
-
-        public T GetComponentInChildren<T>() where T : Component
-        {
-            T[] found = GetComponentsInChildren<T>();
-            return found.Length > 0 ? found[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component

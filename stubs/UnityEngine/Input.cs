@@ -95,16 +95,13 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-
-        public static int seed { set { random = new System.Random(value); } }
+        static readonly System.Random random = new System.Random();
 
         // The upper bound is excluded.
         public static int Range(int min, int max) { return max > min ? random.Next(min, max) : min; }
 
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
 
-        public static float value { get { return (float)random.NextDouble(); } }
     }
 
     public static class Resources

@@ -128,12 +128,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
     }
 
     public enum TextureFormat
@@ -189,14 +183,6 @@ namespace UnityEngine
         {
             CheckReadable();
             return (Color32[])pixels.Clone();
-        }
-
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-
-        public Color GetPixel(int x, int y)
-        {
-            CheckReadable();
-            return pixels[y * width + x];
         }
 
         public void Apply() { }

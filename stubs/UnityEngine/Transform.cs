@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine.Transform): plain and headless, only the members the scripts call.
 // Setting parent keeps the world pose; FindChild looks at direct children; Rotate turns in local space.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -45,10 +44,6 @@ namespace UnityEngine
             get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Transform parent
         {
             get { return m_Parent; }
@@ -79,8 +74,6 @@ namespace UnityEngine
             m_Parent = null;
         }
 
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
@@ -97,10 +90,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform Find(string name) { return FindChild(name); }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
@@ -113,9 +102,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void Rotate(Vector3 axis, float angle)
         {

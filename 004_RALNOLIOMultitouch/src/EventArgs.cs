@@ -4,7 +4,7 @@ using UnityEngine;
 namespace RALNOLIO.Multitouch
 {
 /* ZOOM EVENT ARGUMENTS */
-	public class ZoomEventArgs : EventArgs
+	public partial class ZoomEventArgs : BaseGestureEventArgs
 	{
 		/// <summary>
 		/// Unitless zoom speed, handed through unchanged.
@@ -12,6 +12,7 @@ namespace RALNOLIO.Multitouch
 		private double _factor;
 		
 		public ZoomEventArgs(double factor)
+			: base(null, 0, 0)
 		{
 			this._factor = factor;
 		}
@@ -21,7 +22,7 @@ namespace RALNOLIO.Multitouch
 	}
 
 /* MANIPULATE EVENT ARGUMENTS */
-	public class ManipulateEventArgs : EventArgs
+	public partial class ManipulateEventArgs : BaseGestureEventArgs
 	{
 		/// <summary>
 		/// Same fields as FlickEventArgs, but a separate type, so handlers can be told apart.
@@ -33,6 +34,7 @@ namespace RALNOLIO.Multitouch
 		private double _velocityY;
 
 		public ManipulateEventArgs(int touchID, double velocity, int angle, double velocityX, double velocityY)
+			: base(null, 0, 0)
 		{
 			this._touchID = touchID;
 			this._manipulationVelocity = velocity;
@@ -48,11 +50,12 @@ namespace RALNOLIO.Multitouch
 		public double VelocityY { get { return this._velocityY; } }
 	}
 	
-	public class RotateEventArgs : EventArgs
+	public partial class RotateEventArgs : BaseGestureEventArgs
 	{
 		private double _angleVelocity;
 		
 		public RotateEventArgs(double angleVelocity)
+			: base(null, 0, 0)
 		{
 			this._angleVelocity = angleVelocity;
 		}
@@ -60,13 +63,14 @@ namespace RALNOLIO.Multitouch
 		public double AngleVelocity { get { return this._angleVelocity; } }
 	}
 	
-	public class DragEventArgs : EventArgs
+	public partial class DragEventArgs : BaseGestureEventArgs
 	{
 		private double _manipulationVelocity;
 		private double _velocityX;
 		private double _velocityY;
 		
 		public DragEventArgs(double manipulationVelocity, double velocityX, double velocityY)
+			: base(null, 0, 0)
 		{
 			this._manipulationVelocity = manipulationVelocity;
 			this._velocityX = velocityX;
@@ -78,7 +82,7 @@ namespace RALNOLIO.Multitouch
 		public double VelocityY { get { return this._velocityY; } }
 	}
 	
-	public class FlickEventArgs : EventArgs
+	public partial class FlickEventArgs : BaseGestureEventArgs
 	{
 		private int _touchID;
 		private double _manipulationVelocity;
@@ -87,6 +91,7 @@ namespace RALNOLIO.Multitouch
 		private double _velocityY;
 		
 		public FlickEventArgs(int touchID, double velocity, int angle, double velocityX, double velocityY)
+			: base(null, 0, 0)
 		{
 			this._touchID = touchID;
 			this._manipulationVelocity = velocity;

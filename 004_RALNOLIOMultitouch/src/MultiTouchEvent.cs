@@ -7,7 +7,7 @@ namespace RALNOLIO.Multitouch
 		/// Data for a single touch point. X and Y are the centre of the contact, and Width and
 		/// Height are its size.
 		/// </summary>
-		public sealed class TouchEventArgs : BaseTouchEventArgs
+		public sealed partial class TouchEventArgs : BaseTouchEventArgs
 		{
 				public GameObject DownObj { get; internal set; }
 
@@ -45,7 +45,7 @@ namespace RALNOLIO.Multitouch
 		/// Combined move, scale and rotate step since the previous event. All values are deltas,
 		/// not totals.
 		/// </summary>
-		public sealed class ManipulateEventArgs : BaseGestureEventArgs
+		public sealed partial class ManipulateEventArgs : BaseGestureEventArgs
 		{
 				public double GestureName { get; private set; }
 
@@ -81,7 +81,7 @@ namespace RALNOLIO.Multitouch
 		}
 
 		//Win7下Zoom手势具有系统级别的特殊处理(有惯性等), 与伸缩Manipulate并不互斥
-		public sealed class ZoomEventArgs : BaseGestureEventArgs
+		public sealed partial class ZoomEventArgs : BaseGestureEventArgs
 		{
 				public double TotalScale { get; private set; }
 
@@ -105,7 +105,7 @@ namespace RALNOLIO.Multitouch
 				}
 		}
 
-		public sealed class RotateEventArgs : BaseGestureEventArgs
+		public sealed partial class RotateEventArgs : BaseGestureEventArgs
 		{
 				public double TotalAngle { get; private set; }
 

@@ -8,6 +8,10 @@ namespace RALNOLIO.Multitouch
 
         public Double Y { get; set; }
 
+        public Point()
+        {
+        }
+
         public Point(Double x, Double y)
         {
             X = x;
@@ -38,7 +42,7 @@ namespace RALNOLIO.Multitouch
         }
     }
 
-    public sealed class FlickEventArgs : BaseGestureEventArgs
+    public sealed partial class FlickEventArgs : BaseGestureEventArgs
     {
 
         public Vector TotalVector { get; private set; }

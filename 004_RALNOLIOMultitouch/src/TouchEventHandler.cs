@@ -56,7 +56,7 @@ namespace RALNOLIO.Multitouch {
     /// <summary>
     /// Drag gesture event 
     /// </summary>
-    public sealed class DragEventArgs : BaseGestureEventArgs { 
+    public sealed partial class DragEventArgs : BaseGestureEventArgs { 
         
         public Vector TotalVector { get; private set; }
 

@@ -51,14 +51,14 @@ namespace RALNOLIO.Multitouch
 		public GameObject Obj{get;internal set;}
 
 		/// <summary>
-		/// Once set, this flag is not cleared anywhere in this class.
+		/// Cleared once Calculate has taken the center of a single touch.
 		/// </summary>
 		public bool isTouchPointsChanged { get { return _isTouchPointsChanged; } }
 
-		private Point lastCenter;
+		private Point lastCenter = new Point();
 
 		private Point Center;
-		private Vector _translateVelocity;
+		private Vector _translateVelocity = new Vector();
 		private double _angleVelocity;
 		private double _scaleVelocity;
 
@@ -86,6 +86,7 @@ namespace RALNOLIO.Multitouch
 					_translateVelocity.Y = Center.Y - lastCenter.Y;
 				}
 				lastCenter = Center;
+				_isTouchPointsChanged = false;
 				return;
 			}
 
@@ -114,7 +115,7 @@ namespace RALNOLIO.Multitouch
 			_translateVelocity.X = vec.X / TouchIDs.Count;
 			_translateVelocity.Y = vec.Y / TouchIDs.Count;
 			_angleVelocity = angleVelocitySum / TouchIDs.Count;
-			// lastCenter is updated only on the single-touch path.
+			lastCenter = Center;
 			_scaleVelocity = scaleVelocitySum / TouchIDs.Count;
 
 		}

@@ -19,8 +19,6 @@ namespace RALNOLIO.Multitouch.Client {
         public byte[] buffer = new byte[BufferSize];
     }
 
-    internal delegate void ConnectEventHandler(object sender, SocketEventArgs e);
-    internal delegate void ConnectErrorEventHandler(object sender, SocketEventArgs e);
 
 
     /// <summary>
@@ -267,7 +265,7 @@ namespace RALNOLIO.Multitouch.Client {
     }
 
 	#region EventHandler
-	internal class SocketEventArgs : System.EventArgs {
+	internal partial class SocketEventArgs : System.EventArgs {
         System.Net.Sockets.Socket socket;
         public SocketEventArgs(System.Net.Sockets.Socket socket) {
 			this.socket = socket;
@@ -280,7 +278,7 @@ namespace RALNOLIO.Multitouch.Client {
 		}
 	}
 
-	internal class DataReceivedEventArgs : SocketEventArgs {
+	internal partial class DataReceivedEventArgs : SocketEventArgs {
         private String text;
 
         public DataReceivedEventArgs(String tex, System.Net.Sockets.Socket socket)

@@ -6,14 +6,15 @@ namespace RALNOLIO.Multitouch.Client
 	/// <summary>
 	/// Carries a collection of RawBlob together with two counts that are stored as given.
 	/// </summary>
-	internal class DataReceivedEventArgs : EventArgs
+	internal partial class DataReceivedEventArgs : SocketEventArgs
 	{
 		private Collection<RawBlob> _touchRawPoints;
 
 		private int _getFirstEleNumber;
 		private int _delegatedCount;
 		
-		public DataReceivedEventArgs(Collection<RawBlob> touchRawPoints, int firstEN, int delCount) {
+		public DataReceivedEventArgs(Collection<RawBlob> touchRawPoints, int firstEN, int delCount)
+			: base(null) {
 			this._touchRawPoints = touchRawPoints;
 			this._getFirstEleNumber = firstEN;
 			this._delegatedCount = delCount;
@@ -39,7 +40,7 @@ namespace RALNOLIO.Multitouch.Client
 		
 	}
 	
-	internal class SocketEventArgs : EventArgs
+	internal partial class SocketEventArgs : EventArgs
 	{
 		private int _socketNumber;
 

@@ -15,11 +15,11 @@ namespace Tests.Multitouch
         {
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
+            foreach (int id in new[] { 0, 1, 2 }) Blob.RemoveTouchBlob(id);
         }
 
         public void Dispose()
         {
-            foreach (int id in new[] { 0, 1, 2 }) Blob.RemoveTouchBlob(id);
             UnityEngine.Object.Destroy(cam);
         }
 

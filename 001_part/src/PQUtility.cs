@@ -168,17 +168,12 @@ public class PQUtility
 
     /// <summary>
     /// Raised on the upload's timer thread with the new entry's b_id. The viewer shows that entry
-    /// through GUITouch.Update's reload by uid, as for a remote "show"; the black loading plane put
-    /// up when the upload began is taken down on the main thread.
+    /// through GUITouch.Update's reload by uid, as for a remote "show".
     /// </summary>
     public static void OnUploadComplete(int fileUid)
     {
         CommonVariables.mobileUploadUid = fileUid;
         CommonVariables.isRemoteControlReload = true;
-        UnityThreadHelper.Dispatcher.Dispatch(() =>
-        {
-            ToggleRenderers(GameObject.Find("black_loading_plane"), false);
-        });
     }
 
     /// <summary>

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The upload's progress in the scene. It is made and fed on the upload's threads, so those only
 /// set its state; its Update, on the main thread, shows it as the object Upload_Progress_Bar whose
-/// x scale is the progress (0..1), and removes it after stopProgress.
+/// x scale is the progress (0..1). After stopProgress it removes the bar and takes down the black
+/// loading plane that the upload's caller put up.
 /// </summary>
 public class ProgressBar : PQBehaviour
 {
@@ -37,6 +38,7 @@ public class ProgressBar : PQBehaviour
                 Object.Destroy(barObject);
                 barObject = null;
             }
+            PQUtility.ToggleRenderers(GameObject.Find("black_loading_plane"), false);
             Finish();
             return;
         }

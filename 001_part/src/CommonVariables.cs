@@ -288,8 +288,8 @@ public class CommonVariables
 
 		public static void UpdateTexture(int pid, string mHashString, int count)
 		{
-			string cachePath = GetHashFilePath(Application.dataPath+"/DATA/", mHashString);
-			// Hashes already in pptinfo are read as uncompressed bytes from the local DATA folder.
+			string cachePath = GetHashFilePath(Application.dataPath+"/Data/", mHashString);
+			// Hashes already in pptinfo are read as uncompressed bytes from the local Data folder.
 			// Any other hash is read LZ4-compressed from the fixed folder, then decompressed and
 			// cached.
 			if (CommonVariables.pptHashs.Contains(mHashString))

@@ -8,18 +8,18 @@ using WebService;
 using webservice_e;
 
 // The web service stand-in, started in this process on 127.0.0.1 with its own upload folder and data
-// prefix; Dispose stops it. With convert set it starts the converter (its own process) per upload.
+// prefix (or the one given); Dispose stops it. With convert set it starts the converter (its own process) per upload.
 public sealed class Service : IDisposable
 {
     public readonly string Dir;
     public readonly string Url;
     private readonly Server server;
 
-    public Service(int port, bool convert)
+    public Service(int port, bool convert, string dataPrefix = null)
     {
         Dir = Path.Combine(Path.GetTempPath(), "service-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Dir);
-        Settings settings = Settings.Parse(new[] { "--port", port.ToString(), "--data-prefix", Dir + "/", "--upload-dir", Path.Combine(Dir, "upload") });
+        Settings settings = Settings.Parse(new[] { "--port", port.ToString(), "--data-prefix", dataPrefix ?? Dir + "/", "--upload-dir", Path.Combine(Dir, "upload") });
         if (convert)
             settings.Converter = "mono " + ConverterExe;
         server = new Server(settings);

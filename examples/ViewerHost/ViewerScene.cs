@@ -64,7 +64,8 @@ public static class ViewerScene
         Hit(clear, "Clear_Button", 0, 0, 0, 0.4f, 0.3f, "GUI", GuiLayer);
         GameObject usb = Child(gui, "Button_USB", -1.4f, -1.8f, 0);
         Hit(usb, "usb_button_image", 0, 0, 0, 0.4f, 0.3f, "GUI", GuiLayer);
-        Hit(gui, "Activate_button_mesh", 1.4f, -1.8f, 0, 0.4f, 0.3f, "GUI", GuiLayer);
+        // Its resting grey, which GUITouch gives back after a tap's white flash.
+        Hit(gui, "Activate_button_mesh", 1.4f, -1.8f, 0, 0.4f, 0.3f, "GUI", GuiLayer).renderer.material.SetColor("_Color", new Color(0.427f, 0.427f, 0.427f, 1f));
         Hit(gui, "MinimizePlane", 2.2f, -1.8f, 0, 0.4f, 0.3f, "GUI", GuiLayer);
         Hit(gui, "QuitPlane", 3.0f, -1.8f, 0, 0.4f, 0.3f, "GUI", GuiLayer);
         Hit(gui, "Bottom_Bar", 0, -1.8f, 0.1f, 7.2f, 0.5f, "GUI_Background", GuiLayer);

@@ -181,8 +181,10 @@ public static class ViewerScene
         GameObject group = Child(root, "Plane_Group", 0, 0, 0);
         Clip(group, "PlaneAnim_GoUp", 1f);
         Clip(group, "PlaneAnim_2", 1f);
-        Shown(group, "plane", 0, 0, 0).AddComponent<MeshFilter>().sharedMesh =
-            new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0)) };
+        GameObject plane = Shown(group, "plane", 0, 0, 0);
+        // 1.6: the size ZoomingStateTouch gives a shown page back (CreateObjects.PlaneScale's longer side).
+        plane.transform.localScale = new Vector3(1.6f, 1.6f, 1);
+        plane.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0)) };
         return Host.MakePrefab(root);
     }
 

@@ -30,10 +30,12 @@ static class ShownPage
         return GameObject.Find(name).renderer.enabled;
     }
 
-    // The screen's touches (AntiTouchWM_Input, read by NativeScreenGestures) beside the mouse, from now on; it is
-    // the gesture source the scripts ask (FingerGestures.Instance) for pens.
+    // From now on the fingers are the screen's touches (AntiTouchWM_Input, read by NativeScreenGestures), for the
+    // tests that need two fingers or a pen. The mouse's source is set aside: it would count no fingers and so end
+    // a pinch.
     public static NativeScreenGestures ScreenTouches()
     {
+        GameObject.Find("FingerGestures").SetActive(false);
         WM_Input.touches = new Touch[0];
         return new GameObject("Screen_Touches").AddComponent<NativeScreenGestures>();
     }
@@ -46,6 +48,14 @@ static class ShownPage
             touches[i] = new Touch { fingerId = i, position = points[i], phase = TouchPhase.Moved };
         WM_Input.touches = touches;
         Host.Frame();
+    }
+
+    // One finger from one point to the other in steps, a frame each, then lifted.
+    public static void Drag(Vector2 from, Vector2 to, int steps)
+    {
+        for (int i = 0; i <= steps; i++)
+            Touch(from + (to - from) * (i / (float)steps));
+        Touch();
     }
 
     // Two fingers on a level about the point, spread apart from the first distance through the others, then lifted.

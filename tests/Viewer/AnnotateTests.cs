@@ -57,7 +57,7 @@ namespace Tests.Viewer
                 Assert.Same(viewer.Initial.Draw_Line_Set.transform, line.transform.parent);
 
                 TapPaint("StartPaint");
-                Assert.False(CommonVariables.isComment);
+                Assert.False(CommonVariables.isComment || comment.IsStartPaintOut);
                 Assert.Null(Line(1));
                 Assert.False(comment.Button_Circle_Copy.activeSelf || comment.Button_Undo.activeSelf || comment.Button_CleanAll.activeSelf);
                 Assert.Equal(showStatus.showingPlane, CommonVariables.PPTStatus);

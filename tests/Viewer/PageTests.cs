@@ -54,8 +54,8 @@ namespace Tests.Viewer
                 ShownPage.Show(viewer, 14, "Plane_Far_9");
                 Assert.Equal(Turn(13), viewer.PlaneAssy.transform.eulerAngles.y, 2);
                 Assert.Equal(14, ShownPage.PageOn(viewer, "Plane_Near_Anim"));
-                // Tweens take it where its neighbours wait beside it (the clip that does so for a near plane is a
-                // placeholder here, see ViewerScene).
+                // Tweens take it to the pose its neighbours wait in beside it (a near plane's page gets there by its
+                // clip, which moves nothing in the engine stand-in).
                 Transform shown = GameObject.Find("Plane_Near_Anim").transform;
                 Assert.InRange((CommonVariables.jumpOutPosition - shown.position).magnitude, 0, 0.01f);
                 Assert.InRange((new Vector3(0, 0.346f, 0.949f) - viewer.Create.GetPlaneChild(shown.gameObject).localPosition).magnitude, 0, 0.01f);

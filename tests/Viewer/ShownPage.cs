@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using WM_Input = WashingMachine.AntiTouchWM_Input;
 
@@ -48,6 +47,12 @@ static class ShownPage
             touches[i] = new Touch { fingerId = i, position = points[i], phase = TouchPhase.Moved };
         WM_Input.touches = touches;
         Host.Frame();
+    }
+
+    public static void Tap(Vector2 point)
+    {
+        Touch(point);
+        Touch();
     }
 
     // One finger from one point to the other in steps, a frame each, then lifted.

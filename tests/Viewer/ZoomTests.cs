@@ -37,7 +37,9 @@ namespace Tests.Viewer
                 ShownPage.Drag(ShownPage.Middle, ShownPage.Middle + new Vector2(250, 125), 5);
                 Near(place + new Vector3(-0.2f, 0.1f, 0), GameObject.Find("Plane_Near_Anim").transform.position);
 
-                ShownPage.Drag(new Vector2(200, 900), new Vector2(200, 900), 0);
+                ShownPage.Tap(ShownPage.Middle);
+                Assert.Equal(showStatus.zoomingState, CommonVariables.PPTStatus);
+                ShownPage.Tap(new Vector2(200, 900));
                 Assert.Equal(showStatus.showingPlane, CommonVariables.PPTStatus);
                 Near(place, GameObject.Find("Plane_Near_Anim").transform.position);
                 Near(viewer.Create.PlaneScale, Scale(viewer));

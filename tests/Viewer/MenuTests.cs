@@ -12,7 +12,7 @@ namespace Tests.Viewer
         {
             using (ViewerFixture viewer = new ViewerFixture())
             {
-                viewer.AddEntry("first", 3);
+                ViewerFixture.Entry first = viewer.AddEntry("first", 12);
                 ViewerFixture.Entry second = viewer.AddEntry("second", 13);
                 viewer.Start();
 
@@ -57,6 +57,14 @@ namespace Tests.Viewer
                 Assert.False(viewer.Gui.IsOut);
                 Host.RunFrames(30);
                 Assert.Null(GameObject.Find("Bar1"));
+
+                // With a presentation shown, a tap on another bar takes that one down and loads the one tapped.
+                ViewerFixture.Tap(ViewerFixture.On("Select_Button", "bottom ui Camera"));
+                ViewerFixture.Tap(ViewerFixture.On("Select_PPT_bar1", "bottom ui Camera"));
+                Assert.True(Host.RunUntil(() => CommonVariables.playingBid == first.BId, 10));
+                Assert.Equal(12, CommonVariables.picNumber);
+                // The old ring's four plane sets went with it: one of each is left.
+                Assert.Equal(4, viewer.PlaneAssy.transform.childCount);
                 Assert.Empty(Host.Errors);
             }
         }

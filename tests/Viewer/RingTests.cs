@@ -36,10 +36,12 @@ namespace Tests.Viewer
                 Assert.Equal(new[] { 10, 11, 12, 13, 14 }, LoadingTests.Pages("Plane_Near_", 5));
                 Assert.Equal(new[] { 13, 14 }, LoadingTests.Pages("Plane_Far_", CommonVariables.farPlaneNumber));
 
-                // Dragged back to the right it comes round to the first page, the planes recycled with the pages before,
+                // Dragged back to the right it coasts round to the first page, the planes recycled with the pages before,
                 // the far ones made again, and springs back there.
                 ViewerFixture.Drag(left, right, 6);
+                released = Turn();
                 List<float> back = Frames(250);
+                Assert.True(back[0] - released < back[1] - back[0] && back[1] - back[0] < 0);
                 Assert.True(back.Min() < -2);
                 Assert.InRange(back.Last(), -0.05f, 0.05f);
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, LoadingTests.Pages("Plane_Near_", 5));

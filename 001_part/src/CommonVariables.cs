@@ -241,6 +241,7 @@ public class CommonVariables
 							if (i > 50)
 							{
 								picNumber = 50;
+								upperAngleLimit = 360f/mCreateObjects.divisionNumNear * (picNumber -1);
 								return;
 							}
 							UpdateTexture(item.Key, item.Value, i);//缓存老的贴图

@@ -41,6 +41,8 @@ namespace Tests.Viewer
                 // Of 52 pages the first 50 load.
                 Load(viewer, many);
                 Assert.Equal(50, CommonVariables.picNumber);
+                // The ring turns no further than the last page loaded.
+                Assert.Equal(360f / 35 * 49, CommonVariables.upperAngleLimit, 3);
                 Assert.Equal(50, ViewerFixture.PageOf(CommonVariables.LoadedTexture[50]));
                 Assert.Null(CommonVariables.LoadedTexture[51]);
                 Assert.Equal(55, Directory.GetFiles(data).Length);

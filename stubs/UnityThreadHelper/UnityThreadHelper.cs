@@ -1,6 +1,6 @@
 // Stand-in for the UnityThreadHelper plug-in, written from the viewer's calls: CreateThread runs work on a
 // background thread; Dispatcher.Dispatch queues work for the main thread, where a helper object runs it in the
-// next frame, and returns a task to Wait on.
+// next frame, and returns a task to Wait on. The threads end with the helper object, as with the player.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -11,6 +11,7 @@ public class UnityThreadHelper : MonoBehaviour
 {
     static UnityThreadHelper instance;
     static readonly Dispatcher dispatcher = new Dispatcher();
+    static readonly List<Thread> threads = new List<Thread>();
 
     public static Dispatcher Dispatcher { get { return dispatcher; } }
 
@@ -20,6 +21,7 @@ public class UnityThreadHelper : MonoBehaviour
         if (instance == null) instance = new GameObject("[UnityThreadHelper]").AddComponent<UnityThreadHelper>();
         Thread thread = new Thread(() => action());
         thread.IsBackground = true;
+        lock (threads) threads.Add(thread);
         thread.Start();
         return thread;
     }
@@ -27,6 +29,17 @@ public class UnityThreadHelper : MonoBehaviour
     void Update()
     {
         dispatcher.ProcessTasks();
+    }
+
+    // The scene goes (the host quits or a test resets it): its threads and their undone work go too.
+    void OnDestroy()
+    {
+        lock (threads)
+        {
+            foreach (Thread thread in threads) thread.Abort();
+            threads.Clear();
+        }
+        dispatcher.Clear();
     }
 }
 
@@ -41,6 +54,11 @@ namespace UnityThreading
             Task task = new Task(action);
             lock (queue) queue.Enqueue(task);
             return task;
+        }
+
+        internal void Clear()
+        {
+            lock (queue) queue.Clear();
         }
 
         internal void ProcessTasks()

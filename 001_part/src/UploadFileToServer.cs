@@ -69,6 +69,7 @@ public class UploadFileToServer{
 			StreamReader sr2 = new StreamReader(st);
 			// The first line of the reply is the guid that every status query carries.
 			guidUploadFile = sr2.ReadLine();
+			response.Close();
 
 			progressBar = new ProgressBar();
 			progressBar.startProgress();
@@ -97,6 +98,7 @@ public class UploadFileToServer{
 		Stream st = response.GetResponseStream();
 		StreamReader sr = new StreamReader(st);
 		string reply = sr.ReadToEnd();//得到HTML字符串
+		response.Close();
 		string[] nums = reply.Split(new char[]{','});
 		if(nums.Length<2)
 			return;

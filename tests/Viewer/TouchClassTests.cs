@@ -97,7 +97,7 @@ namespace Tests.Viewer
             Wait(() => Events().Length == 1);
             Assert.Equal(new[] { "begin 0 level 0" }, Events());
             // Finger 0 filtered: finger 1 is the first finger down for FingerGestures.
-            Assert.Equal(0, source.GetDownIndex(1));
+            Wait(() => source.GetDownIndex(1) == 0);
 
             server.SendFrame("0,2,402,401,60,60;1,2,1000,400,20,20;2,2,1502,400,6,4");
             Wait(() => Events().Length == 2);
@@ -106,7 +106,7 @@ namespace Tests.Viewer
             Assert.Empty(Set("m_readyBlobIDs"));
             Assert.Empty(Field<Dictionary<int, int>>("m_crystalBlobLevels"));
             Assert.Empty(Field<Dictionary<int, long>>("m_blobDownTime"));
-            Assert.Equal(1, source.GetDownIndex(1));
+            Wait(() => source.GetDownIndex(1) == 1);
         }
 
         // A large blob is a hold only if it stays within half its size of where it went down; its level is the

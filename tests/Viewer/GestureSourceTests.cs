@@ -54,7 +54,8 @@ namespace Tests.Viewer
             Host.Frame();
         }
 
-        // Each button is a finger at the cursor: the left taps, the right drags; both at once tap with two fingers.
+        // Each button is a finger at the cursor: the left taps, the right drags (and ends where it is let go); two at
+        // once tap with two fingers.
         [Fact]
         public void MouseButtonsAreFingers()
         {
@@ -65,6 +66,7 @@ namespace Tests.Viewer
             Host.Frame();
             Host.SetMousePosition(40, 20);
             Host.Frame();
+            Host.SetMousePosition(50, 20);
             Host.SetMouseButton(1, false);
             Host.Frame();
             Host.SetMouseButton(0, true);
@@ -73,20 +75,26 @@ namespace Tests.Viewer
             Host.SetMouseButton(0, false);
             Host.SetMouseButton(2, false);
             Host.Frame();
-            Assert.Equal(new[] { "tap 0 (10.0, 20.0)", "drag 1 from (10.0, 20.0)", "drag end 1 (40.0, 20.0)",
-                "tap 0 (40.0, 20.0)", "tap 2 (40.0, 20.0)", "two-finger tap (40.0, 20.0)" }, heard);
+            Assert.Equal(new[] { "tap 0 (10.0, 20.0)", "drag 1 from (10.0, 20.0)", "drag end 1 (50.0, 20.0)",
+                "tap 0 (50.0, 20.0)", "tap 2 (50.0, 20.0)", "two-finger tap (50.0, 20.0)" }, heard);
         }
 
-        // AntiTouchWM_Input's touches: the i-th touch is finger i. A touch first seen moving begins there; two
-        // touches moving apart pinch.
+        // AntiTouchWM_Input's touches: the i-th touch is finger i, its path kept (the first point twice) until it
+        // ends; a cancelled touch ends as one let go. Two touches moving apart pinch.
         [Fact]
         public void NativeTouchesTapDragAndPinch()
         {
-            new GameObject("FingerGestures").AddComponent<NativeScreenGestures>();
+            NativeScreenGestures source = new GameObject("FingerGestures").AddComponent<NativeScreenGestures>();
             Host.Frame();
             Action<Touch[]> set = t => AntiTouchWM_Input.touches = t;
-            Frames(set, new[] { T(7, 100, 100, TouchPhase.Began) }, new[] { T(7, 100, 100, TouchPhase.Ended) });
-            Frames(set, new[] { T(3, 100, 100, TouchPhase.Moved) }, new[] { T(3, 130, 100, TouchPhase.Moved) });
+            Frames(set, new[] { T(7, 100, 100, TouchPhase.Began) }, new[] { T(7, 100, 100, TouchPhase.Canceled) });
+            set(new[] { T(3, 100, 100, TouchPhase.Moved) });
+            Host.Frame();
+            set(new[] { T(3, 130, 100, TouchPhase.Moved) });
+            Host.Frame();
+            Assert.Equal(new[] { new Vector2(100, 100), new Vector2(100, 100), new Vector2(130, 100) }, source.GetHistoryPath(0));
+            Frames(set);
+            Assert.Empty(source.GetHistoryPath(0));
             Assert.Equal(new[] { "tap 0 (100.0, 100.0)", "drag 0 from (100.0, 100.0)", "drag end 0 (130.0, 100.0)" }, heard);
             heard.Clear();
 

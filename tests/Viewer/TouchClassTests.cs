@@ -12,13 +12,13 @@ namespace Tests.Viewer
 {
     // Touch classification: DealWithBigPoint, started by its Start through MultiTouch.Init, against the touch server
     // stand-in on a free port. Its screen is 1920 x 1080 px and 960 x 540 mm, so a blob of n px is n/2 mm wide.
-    // The config gives the pen wait (300 ms), the pen's widest (5 mm) and a finger's narrowest (3 mm). The gesture
+    // The config gives the pen wait (500 ms), the pen's widest (5 mm) and a finger's narrowest (3 mm). The gesture
     // source is TUIOScreenGestures, which takes the sets DealWithBigPoint sends. DealWithBigPoint's own sets and
     // events are private: read by reflection.
     public class TouchClassTests : IDisposable
     {
         readonly TouchServer.Server server = new TouchServer.Server("127.0.0.1", 0) { DeviceWidth = 960, DeviceHeight = 540 };
-        readonly ViewerFixture viewer = new ViewerFixture("<pq_3dppt><server_ip>127.0.0.1</server_ip><pen_wait_time>300</pen_wait_time>" +
+        readonly ViewerFixture viewer = new ViewerFixture("<pq_3dppt><server_ip>127.0.0.1</server_ip><pen_wait_time>500</pen_wait_time>" +
             "<pen_max_width>5</pen_max_width><finger_min_height>3</finger_min_height></pq_3dppt>");
         readonly DealWithBigPoint classifier;
         readonly TUIOScreenGestures source;
@@ -85,14 +85,14 @@ namespace Tests.Viewer
             server.SendFrame("2,1,1501,400,6,4");
             Thread.Sleep(50);
             Assert.Empty(Set("m_penIDs"));
-            Thread.Sleep(300);
+            Thread.Sleep(500);
             server.SendFrame("2,1,1502,400,6,4");
             Wait(() => Set("m_penIDs").Count == 1);
             Assert.Contains(2, Set("m_readyBlobIDs"));
             Assert.True(source.IsPen(2));
             Assert.Empty(Events());
 
-            Thread.Sleep(700);
+            Thread.Sleep(500);
             server.SendFrame("0,1,402,401,60,60");
             Wait(() => Events().Length == 1);
             Assert.Equal(new[] { "begin 0 level 0" }, Events());

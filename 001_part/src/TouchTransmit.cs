@@ -317,7 +317,7 @@ public class TouchTransmit : MonoBehaviour {
 	void OnFingerTap(int fingerIndex, Vector2 fingerPos, int tapCount)
 	{
 		// 开始硬件设备的触发
-		if (CommonVariables.usbDeviceMonitor != null && CommonVariables.canTransmitTouch)
+		if (CommonVariables.usbDeviceMonitor != null && (CommonVariables.canTransmitTouch || CommonVariables.isUSBMenuOut))
 		{
 			CommonVariables.usbDeviceMonitor.StartDevice(fingerPos);	
 		}

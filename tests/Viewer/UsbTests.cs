@@ -209,6 +209,12 @@ namespace Tests.Viewer
                 string before = List(1).FindChild("file_icon_plane").renderer.material.mainTexture.name;
                 Host.RunFrames(2);
                 Assert.NotEqual(before, List(1).FindChild("file_icon_plane").renderer.material.mainTexture.name);
+
+                // The USB button again closes the view.
+                Assert.True(TapUsbButton());
+                Assert.False(CommonVariables.isUSBMenuOut);
+                Assert.True(GameObject.Find("showing_file_camera") == null);
+                Assert.True(viewer.Initial.Button_Clear.activeSelf);
                 Assert.Empty(Host.Errors);
             }
         }

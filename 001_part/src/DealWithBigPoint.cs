@@ -144,6 +144,84 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 	{
 		if(CommonVariables.isDealWithBigPointUpdate)
 		{
+			ArrayList events;
+			lock(eventLock)
+			{
+				events = new ArrayList(eventQueue);
+				eventQueue.Clear();
+			}
+
+			foreach(CrystalTouch ct in events)
+			{
+				if(ct.m_event == CrystalHoldEventType.CRYSTAL_HOLD_BEGIN)
+				{
+					touchIDAndLevel.Add(ct);
+					lastTouch = ct;
+					/// the crystal's point, y from the bottom as FingerGestures counts it
+					CommonVariables.bigPointPosition = new Vector2((float)ct.m_touch.X, Screen.height - (float)ct.m_touch.Y);
+
+					/// level 0 brings the slides, level 1 the models
+					if(CommonVariables.PPTStatus == showStatus.emptyState)
+					{
+						if(ct.m_level == 0)
+						{
+							mCrystalControl.EmptyToPPTState(1);
+						}
+						else
+						{
+							mCrystalControl.EmptyToModelState(1);
+						}
+					}
+					else if(CommonVariables.PPTStatus == showStatus.modelState)
+					{
+						if(ct.m_level == 0)
+						{
+							mCrystalControl.ModelToPPTState(1);
+						}
+						else
+						{
+							mCrystalControl.ModelToModelState();
+						}
+					}
+					else if(ct.m_level == 0)
+					{
+						mCrystalControl.PPTToPPTState();
+					}
+					else
+					{
+						mCrystalControl.PPTToModelState(1);
+					}
+				}
+				else
+				{
+					/// wipe the menu off
+					if(CanWipeOffMenu(ct.m_touch.TouchID, ct.m_level))
+					{
+						CommonVariables.isSmartCrystalOn = false;
+						AnimationState menuStart = GameObject.Find("Circle_Mesh").animation["Circle_Menu_Start"];
+						menuStart.time = menuStart.length;
+						menuStart.speed = -1;
+						GameObject.Find("Circle_Mesh").animation.Play("Circle_Menu_Start");
+					}
+					touchIDAndLevel.RemoveAll(t => t.m_touch.TouchID == ct.m_touch.TouchID);
+				}
+			}
+
+			/// ask the crystals held without an id for it
+			foreach(CrystalTouch ct in touchIDAndLevel)
+			{
+				int touchID = ct.m_touch.TouchID;
+				long now = GetClock();
+				if(!m_crystalID.ContainsKey(touchID) && (!m_lastQueryTime.ContainsKey(touchID) || now - m_lastQueryTime[touchID] >= CRYSTAL_QUERYID_INTERVAL))
+				{
+					m_lastQueryTime[touchID] = now;
+					int crystalID = getCrystal();
+					if(crystalID >= 0)
+					{
+						m_crystalID[touchID] = crystalID;
+					}
+				}
+			}
 		}
 	}
 
@@ -293,8 +371,8 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 		}
 
 		TouchEventArgs downPos = m_blobDownPos[touchEvent.TouchID];
-		double xWidth = touchEvent.X - downPos.X;
-		double yWidth = touchEvent.Y - downPos.Y;
+		double xWidth = Math.Abs(touchEvent.X - downPos.X);
+		double yWidth = Math.Abs(touchEvent.Y - downPos.Y);
 		// Integer division below: a 21 px blob allows 10 px of travel.
 		int tempWidth = Math.Max(downPos.Width, touchEvent.Width);
 		int tempHeight = Math.Max(downPos.Height, touchEvent.Height);

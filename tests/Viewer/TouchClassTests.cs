@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -59,21 +58,13 @@ namespace Tests.Viewer
             return new HashSet<int>(Field<HashSet<int>>(name));
         }
 
-        // The hold events queued: "begin 0 level 1", ...
-        string[] Events()
+        // The crystal holds begun and not ended: touch id and level.
+        Dictionary<int, int> Holds()
         {
-            List<string> events = new List<string>();
-            foreach (object e in Field<ArrayList>("eventQueue").ToArray())
-            {
-                Type t = e.GetType();
-                events.Add(string.Format("{0} {1} level {2}",
-                    t.GetField("m_event").GetValue(e).ToString() == "CRYSTAL_HOLD_BEGIN" ? "begin" : "end",
-                    ((TouchEventArgs)t.GetField("m_touch").GetValue(e)).TouchID, t.GetField("m_level").GetValue(e)));
-            }
-            return events.ToArray();
+            return new Dictionary<int, int>(Field<Dictionary<int, int>>("m_crystalBlobLevels"));
         }
 
-        // A large blob held still for a second is a crystal hold: its begin and end events with its level by size,
+        // A large blob held still for a second is a crystal hold, with its level by size until its touch up,
         // and its finger filtered out for FingerGestures. A finger-sized blob is ready at once; a blob that stays
         // pen-sized past the pen wait is a pen. A touch up clears its state.
         [Fact]
@@ -90,40 +81,75 @@ namespace Tests.Viewer
             Wait(() => Set("m_penIDs").Count == 1);
             Assert.Contains(2, Set("m_readyBlobIDs"));
             Assert.True(source.IsPen(2));
-            Assert.Empty(Events());
+            Assert.Empty(Holds());
 
             Thread.Sleep(500);
             server.SendFrame("0,1,402,401,60,60");
-            Wait(() => Events().Length == 1);
-            Assert.Equal(new[] { "begin 0 level 0" }, Events());
+            Wait(() => Holds().Count == 1);
+            Assert.Equal(0, Holds()[0]);
             // Finger 0 filtered: finger 1 is the first finger down for FingerGestures.
             Wait(() => source.GetDownIndex(1) == 0);
 
             server.SendFrame("0,2,402,401,60,60;1,2,1000,400,20,20;2,2,1502,400,6,4");
-            Wait(() => Events().Length == 2);
-            Assert.Equal("end 0 level 0", Events()[1]);
             Wait(() => Set("m_penIDs").Count == 0);
             Assert.Empty(Set("m_readyBlobIDs"));
-            Assert.Empty(Field<Dictionary<int, int>>("m_crystalBlobLevels"));
+            Assert.Empty(Holds());
             Assert.Empty(Field<Dictionary<int, long>>("m_blobDownTime"));
             Wait(() => source.GetDownIndex(1) == 1);
         }
 
-        // A large blob is a hold only if it stays within half its size of where it went down; its level is the
-        // largest size both its sides reach (28 mm: 0, else 1).
+        // A large blob is a hold only if it stays within half its size of where it went down, either way; its level
+        // is the largest size both its sides reach (28 mm: 0, else 1).
         [Fact]
         public void AHoldStaysPutAndItsLevelGoesBySize()
         {
             server.SendFrame("0,0,400,400,44,44;1,0,1000,400,60,60");
             Wait(() => Set("m_readyBlobIDs").Count == 2);
             Thread.Sleep(1050);
-            server.SendFrame("0,1,420,410,44,44;1,1,1031,400,60,60");
-            Wait(() => Events().Length == 1);
+            server.SendFrame("0,1,420,410,44,44;1,1,969,400,60,60");
+            Wait(() => Holds().Count == 1);
             Thread.Sleep(100);
-            Assert.Equal(new[] { "begin 0 level 1" }, Events());
-            server.SendFrame("0,2,420,410,44,44;1,2,1031,400,60,60");
-            Wait(() => Events().Length == 2);
-            Assert.Equal("end 0 level 1", Events()[1]);
+            Assert.Equal(new Dictionary<int, int> { { 0, 1 } }, Holds());
+            server.SendFrame("0,2,420,410,44,44;1,2,969,400,60,60");
+            Wait(() => Holds().Count == 0);
+        }
+
+        // Down, and after a second a move in place: a crystal hold.
+        void Hold(int id, int size)
+        {
+            server.SendFrame(string.Format("{0},0,1500,300,{1},{1}", id, size));
+            Wait(() => Set("m_readyBlobIDs").Contains(id));
+            Thread.Sleep(1050);
+            server.SendFrame(string.Format("{0},1,1500,300,{1},{1}", id, size));
+            Wait(() => Holds().ContainsKey(id));
+        }
+
+        // On the player's frames, a crystal held brings what its level stands for, with the crystal menu switched on
+        // where the crystal is: level 0 the slides, level 1 the models. Lifting it wipes the menu off.
+        [Fact]
+        public void AHeldCrystalBringsTheMenuAndLiftingItWipesItOff()
+        {
+            ModelTests.Bundles(viewer, 1);
+            AnimationState opening = GameObject.Find("Circle_Mesh").animation["Circle_Menu_Start"];
+            Hold(0, 60);
+            Assert.True(Host.RunUntil(() => CommonVariables.isSmartCrystalOn, 100));
+            Vector3 centre = GameObject.Find("SmartCrystal").camera.WorldToScreenPoint(GameObject.Find("GUI_Circle_Menu").transform.position);
+            Assert.Equal(1500f, centre.x, 1);
+            Assert.Equal(780f, centre.y, 1);
+            Assert.Equal(1f, opening.speed);
+            Assert.Equal(showStatus.rotatingRibbon, CommonVariables.PPTStatus);
+
+            server.SendFrame("0,2,1500,300,60,60");
+            Wait(() => Holds().Count == 0);
+            Assert.True(Host.RunUntil(() => !CommonVariables.isSmartCrystalOn, 100));
+            Assert.Equal(-1f, opening.speed);
+            Host.RunFrames(40);
+            Assert.False(opening.enabled);
+
+            Hold(1, 44);
+            Assert.True(Host.RunUntil(() => CommonVariables.PPTStatus == showStatus.modelState && CommonVariables.isSmartCrystalOn, 300));
+            Assert.True(Host.RunUntil(() => GameObject.Find("Showed_Model") != null, 100));
+            Assert.Empty(Host.Errors);
         }
     }
 }

@@ -125,7 +125,7 @@ public class ChangeShape : MonoBehaviour {
 	void CombineStateChanges1_Itween(){
 		// Spreads the panels evenly round the full circle. With 12 panels each is turned 30
 		// degrees further about its local z than the one before.
-		float angle = 360/CommonVariables.wallPlaneNumberNow;
+		float angle = 360f/CommonVariables.wallPlaneNumberNow;
 		for (int i = 1; i <= CommonVariables.wallPlaneNumberNow; i++) {
 			mPlane = GameObject.Find ("Plane_Wall_" + i);
 			// Panel i starts 0.05*i seconds after the call, so the panels move one after another
@@ -235,7 +235,7 @@ public class ChangeShape : MonoBehaviour {
 			Plane_Set_Wall.transform.localScale = new Vector3 (1.2f, 1.2f,1.2f);
 			rotateAxle = new Vector3(0, 1, 0);
 			
-			float angle = 360/CommonVariables.wallPlaneNumberNow;
+			float angle = 360f/CommonVariables.wallPlaneNumberNow;
 			float calculateAngle = 0f;
 			float R = 1.0f;
 
@@ -512,7 +512,7 @@ public class ChangeShape : MonoBehaviour {
 			#endregion
 		}else if (CommonVariables.SubPPTStatus == subShowStatus.flowerState){
 			#region flower
-			float angle = 360/CommonVariables.wallPlaneNumberNow;
+			float angle = 360f/CommonVariables.wallPlaneNumberNow;
 			float calculateAngle = 0f;
 			float R = 1.0f;
 

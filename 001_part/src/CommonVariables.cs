@@ -250,8 +250,13 @@ public class CommonVariables
 				}
 				catch(Exception ex)
 				{
-					// Any failure in the database or in a page load stops the remaining pages, and
-					// their slots stay unfilled. Padding below still runs.
+					// Any failure in the database or in a page load stops the remaining pages; the
+					// pages loaded before it are kept, and padding below still runs.
+					if (i > 1)
+					{
+						picNumber = i - 1;
+						upperAngleLimit = 360f/mCreateObjects.divisionNumNear * (Math.Max(picNumber, 12) -1);
+					}
 					SQLError = ex.Message;
 					if (SQLError != null) {
 						UnityEngine.Debug.Log (SQLError);

@@ -33,6 +33,8 @@ public class ControlAnim
 					deltaPosition.x = 0.0f - Position1.x;
 					deltaPosition.y = 0.3470f - Position1.y;
 					deltaPosition.z = 5.05f - Position1.z;
+					// Facing the viewer there, as a near plane at angle 0.
+					Rotation = Quaternion.identity;
 				}
 		else 
 		{//动画播放的目标状态
@@ -41,6 +43,7 @@ public class ControlAnim
 					deltaPosition.x = 0.0f;
 					deltaPosition.y = 0.0f;
 					deltaPosition.z = 0.0f;
+					Rotation = Rotation1;
 				}
 				// This is the offset covered per millisecond. For example, a z offset of 2 over
 				// 500 ms gives 0.004 per ms.

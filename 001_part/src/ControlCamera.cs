@@ -104,6 +104,8 @@ public class ControlCamera : MonoBehaviour {
 	void OnFingerDragBegin(int fingerIndex, Vector2 fingerPos, Vector2 startPos)
 	{
 		isRotating = true;
+		// A new drag stops the inertia of the last one.
+		beginSlowAction = false;
 	}
 	
 	void OnFingerDragMove(int fingerIndex, Vector2 fingerPos, Vector2 delta)

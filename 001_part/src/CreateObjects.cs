@@ -49,8 +49,9 @@ public class CreateObjects : MonoBehaviour {
     private string[] CommandLineArgs;
     private bool showFlag;
     private static string host = "127.0.0.1";
-    private static string id = "tcserver";
-    private static string pwd = "YOUR_DB_PASSWORD";
+    // The database account comes from the config file (db_user, db_password), not the binary.
+    private static string id;
+    private static string pwd;
     private static string database = "pqtc";
     /// <summary>
     /// PQ Server Ip Address
@@ -629,6 +630,14 @@ public class CreateObjects : MonoBehaviour {
                 if(node.Name == "version_number")
                 {
                     CommonVariables.versionNumber = node.InnerText.Trim();
+                }
+                if (node.Name == "db_user")
+                {
+                    id = node.InnerText.Trim();
+                }
+                if (node.Name == "db_password")
+                {
+                    pwd = node.InnerText.Trim();
                 }
             }
         }

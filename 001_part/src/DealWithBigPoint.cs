@@ -633,6 +633,9 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 		/// 删除ready集合和pen集合
 		m_readyBlobIDs.Remove(touchID);
 		m_penIDs.Remove(touchID);
+		// The later touches' indexes have shifted, so both sets are resent.
+		FingerGestures.Instance.UpdateReadyFingerIndex(GetFingerIndexes(m_readyBlobIDs));
+		FingerGestures.Instance.UpdatePenIndex(GetFingerIndexes(m_penIDs));
 	}
 
 	/// 对大手指callback的处理

@@ -119,10 +119,10 @@ public class FileList : PQBehaviour {
 			fileIconPlane.renderer.material.mainTexture = (Texture2D)
 				Resources.Load("textures/" + relativePath + counter);
 			// Frames cycle from 1 to frameNumber; with speed 2 each frame is shown for two
-			// updates.
-			if (counter == frameNumber)
+			// updates. The last frame wraps to 0 just before the step up to 1.
+			if (counter == frameNumber && speedCounter == speed)
 			{
-				counter = 1;
+				counter = 0;
 			}
 			if (speedCounter == speed)
 			{

@@ -61,6 +61,10 @@ public class GUITouch : MonoBehaviour
             {
                 for (int i = 1; i <= CommonVariables.currentMenuItems; i++)
                 {
+                    // The title texture and material MenuAppear made for this bar go with it.
+                    Material title = GameObject.Find("Select_PPT_Title" + i).renderer.material;
+                    Destroy(title.mainTexture);
+                    Destroy(title);
                     DestroyImmediate(GameObject.Find("Select_PPT_bar" + i).GetComponent("BoxCollider"));
                     DestroyImmediate(GameObject.Find("Bar" + i).gameObject);
                 }

@@ -95,9 +95,9 @@ public class RemoteControlActions : MonoBehaviour
                 {
                     if (CommonVariables.lastJumpOutObject == null)
                     {
-                        // Without a recorded jump-out object, the wall panel for the first picture
-                        // of the set is used.
-                        CommonVariables.lastJumpOutObject = "Plane_Wall_" + CommonVariables.pictureNoOnFirstPlane;
+                        // Without a recorded jump-out object, the first wall panel, which shows the
+                        // first picture of the set, is used.
+                        CommonVariables.lastJumpOutObject = "Plane_Wall_1";
                     }
                     mShowTouch.WallPlaneJumpOutActions(CommonVariables.lastJumpOutObject, 2.0f);   //从远景图跳出
                 }

@@ -222,7 +222,8 @@ public class RotatingRibbonTouch : MonoBehaviour {
 					}
 				}
 			}
-			mTransform = GameObject.Find("Plane_Far_" + CommonVariables.farPlaneNumber).transform;
+			// The last far panel may have gone forward above, leaving none.
+			if (CommonVariables.farPlaneNumber > 0) mTransform = GameObject.Find("Plane_Far_" + CommonVariables.farPlaneNumber).transform;
 			if (!rotateDirection) {
 				if (mTransform.position.z > 2.0f) {
 					if (mTransform.position.x > 2.0f) {

@@ -11,6 +11,7 @@ public class TCUtility
     /// </summary>
     private static Color32[] colors = new Color32[1];
     private static IntPtr colorPtr;
+    private static GCHandle pinnedArray;
     /// <summary>
     /// 查询某目录下的文件
     /// FileName包含路径
@@ -34,10 +35,12 @@ public class TCUtility
         var height = BitConverter.ToInt32(buf, 8);
         ratio = (float)width / (float)height;
         var count = width * height;
-        if (colors.Length != count)
+        if (colors.Length != count || !pinnedArray.IsAllocated)
         {
+            // The array it replaces is unpinned, so only the current one stays pinned.
+            if (pinnedArray.IsAllocated) pinnedArray.Free();
             colors = new Color32[count];
-            GCHandle pinnedArray = GCHandle.Alloc(colors, GCHandleType.Pinned);
+            pinnedArray = GCHandle.Alloc(colors, GCHandleType.Pinned);
             colorPtr = pinnedArray.AddrOfPinnedObject();
         }
         // Color32 is four bytes, so the raw bytes land in R, G, B, A order.

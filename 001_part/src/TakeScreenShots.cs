@@ -80,6 +80,7 @@ public class TakeScreenShots : MonoBehaviour {
         byte[] byt = t.EncodeToPNG();
         string filename = ScreenShotName();
         System.IO.File.WriteAllBytes(filename, byt);
+        Destroy(t);
     }
 
     /// <summary>

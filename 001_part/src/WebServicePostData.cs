@@ -38,9 +38,10 @@ public class WebServicePostData
         byte[] buffer = GetFinalBuffer();
         // ContentLength is taken from the finished buffer before the request stream is opened.
         wr.ContentLength = buffer.Length;
-        System.IO.Stream rs = wr.GetRequestStream();
-        rs.Write(buffer, 0, buffer.Length);
-        rs.Close();
+        using (System.IO.Stream rs = wr.GetRequestStream())
+        {
+            rs.Write(buffer, 0, buffer.Length);
+        }
     }
     public void AddString(string name, string value)
     {

@@ -9,7 +9,7 @@ namespace Tests.Viewer
     public class LayoutTests
     {
         // Button n of the crystal menu, then frames until ChangeShape's stages have run.
-        static void Choose(int button)
+        internal static void Choose(int button)
         {
             CrystalMenuTests.Press(button);
             Assert.True(Host.RunUntil(() => !CommonVariables.isChangingShape, 600));
@@ -182,13 +182,32 @@ namespace Tests.Viewer
         }
 
         // A fast stroke (400 px in 11 frames), frames until the wall stands again, and the pages it shows.
-        static void Swipe(Vector2 from, Vector2 to, int first, int shown)
+        internal static void Swipe(Vector2 from, Vector2 to, int first, int shown, int planes = 21)
         {
             ViewerFixture.Drag(from, to, 10);
             ChangeShape shape = GameObject.Find("Plane_Assy").GetComponent<ChangeShape>();
             Assert.True(Host.RunUntil(() => CommonVariables.canTransmitTouch && !shape.RotateFlag, 600));
             Assert.Equal(showStatus.combineState, CommonVariables.PPTStatus);
-            AssertWall(first, shown, 21);
+            AssertWall(first, shown, planes);
+        }
+
+        // 19 pages on 18 planes: the second wall page holds 7, which the flower spreads evenly round its circle.
+        [Fact]
+        public void TheFlowerSpreadsAShortWallPageEvenly()
+        {
+            using (ViewerFixture viewer = new ViewerFixture())
+            {
+                viewer.Start("uid=" + viewer.AddEntry("deck", 19).BId);
+                Choose(2);
+                Swipe(new Vector2(960, 300), new Vector2(960, 700), 13, 7, 18);
+                Choose(4);
+                for (int i = 1; i <= 7; i++)
+                {
+                    float angle = (360f / 7 * (i - 1) + 10) * Mathf.PI / 180;
+                    Near(new Vector3(Mathf.Cos(angle), -0.5f, Mathf.Sin(angle)), GameObject.Find("Plane_Wall_" + i).transform.localPosition);
+                }
+                Assert.Empty(Host.Errors);
+            }
         }
 
         [Fact]

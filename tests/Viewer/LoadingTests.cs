@@ -47,6 +47,13 @@ namespace Tests.Viewer
                 Assert.Null(CommonVariables.LoadedTexture[51]);
                 Assert.Equal(55, Directory.GetFiles(data).Length);
 
+                // A page that does not load ends the presentation before it.
+                ViewerFixture.Entry broken = viewer.AddEntry("broken", 14);
+                File.Delete(viewer.PagePrefix + broken.Hashes[13] + ".rgb");
+                Load(viewer, broken);
+                Assert.Equal(13, CommonVariables.picNumber);
+                Assert.Equal(360f / 35 * 12, CommonVariables.upperAngleLimit, 3);
+
                 // No pages: no planes.
                 Load(viewer, none);
                 Assert.Equal(0, CommonVariables.picNumber);

@@ -45,6 +45,7 @@ namespace Tests.Viewer
                 Assert.False(viewer.Gui.IsOut);
                 Host.RunFrames(30);
                 Assert.Null(GameObject.Find("Bar1"));
+                Assert.All(titles, title => Assert.False(title));
 
                 // The select button opens it again; a tap on the second bar loads that entry (from the empty state
                 // through EmptyToPPTState's tweens, then the reload) and closes the menu.

@@ -149,6 +149,25 @@ namespace Tests.Viewer
             }
         }
 
+        // On the wall's second twelve, a remote jump out with no page jumped out before shows the first of them.
+        [Fact]
+        public void JumpOutOnAPagedWallShowsItsFirstPage()
+        {
+            using (ViewerFixture viewer = new ViewerFixture())
+            {
+                viewer.Start("uid=" + viewer.AddEntry("pages", 26).BId);
+                LayoutTests.Choose(2);
+                LayoutTests.Swipe(new Vector2(960, 300), new Vector2(960, 700), 13, 12);
+                using (Remote remote = new Remote(viewer))
+                {
+                    remote.Send(AsynchronousSocket.COMMAND_JUMP_OUT);
+                    Until(() => CommonVariables.PPTStatus == showStatus.showingPlane);
+                    Assert.Equal(13, CommonVariables.showingPlaneNum);
+                }
+                Assert.Empty(Host.Errors);
+            }
+        }
+
         // Left and right turn the ring by 30°; a turn sent while the ring's tween runs waits for it. To the end
         // turns the last page to the front, to the beginning the first.
         [Fact]

@@ -90,7 +90,13 @@ namespace Tests.Viewer
             // Finger 0 filtered: finger 1 is the first finger down for FingerGestures.
             Wait(() => source.GetDownIndex(1) == 0);
 
-            server.SendFrame("0,2,402,401,60,60;1,2,1000,400,20,20;2,2,1502,400,6,4");
+            // Lifting the first touch moves the others down an index: the pen is finger 1 now.
+            server.SendFrame("0,2,402,401,60,60");
+            Wait(() => Holds().Count == 0);
+            Wait(() => source.IsPen(1));
+            Assert.False(source.IsPen(2));
+
+            server.SendFrame("1,2,1000,400,20,20;2,2,1502,400,6,4");
             Wait(() => Set("m_penIDs").Count == 0);
             Assert.Empty(Set("m_readyBlobIDs"));
             Assert.Empty(Holds());

@@ -57,6 +57,7 @@ namespace LordeTra.TelnoNo
         {
             string fileHash = ImgUtility.GetHash( File.ReadAllBytes(fileName) );
             int of_id = 0;
+            bool newResult = false;
             
             try
             {
@@ -64,7 +65,7 @@ namespace LordeTra.TelnoNo
 
                 // False means a result for this hash already exists; conversion is skipped but a
                 // user entry is still created for the existing id.
-                if( WebService.Inst.CreateNewOfId(fileHash, out of_id) )
+                if( newResult = WebService.Inst.CreateNewOfId(fileHash, out of_id) )
                 {
                     // The type is taken from the title's extension, not the stored file name;
                     // unknown extensions convert nothing yet still get an entry.
@@ -87,8 +88,8 @@ namespace LordeTra.TelnoNo
             }
             catch (Exception ex)
             {
-                //刪除錯誤的轉檔結果
-                if(of_id != 0)
+                //刪除錯誤的轉檔結果 (only one made here: a reused result still serves earlier entries)
+                if(newResult)
                     WebService.Inst.DeleteByFileHash(fileHash);
                 // -2 marks the session as failed for whoever polls its progress.
                 WebService.Inst.UpdatePercent(sessionGUID, -2);

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -68,19 +71,71 @@ public class ConverterTests
         Directory.CreateDirectory(dir);
         try
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Service.ConverterExe + "\" FILE");
-            info.UseShellExecute = false;
-            info.WorkingDirectory = dir;
-            using (Process converter = Process.Start(info))
-            {
-                Assert.True(converter.WaitForExit(60000));
-                Assert.Equal(0, converter.ExitCode);
-            }
+            RunConverter(dir, "FILE");
             Assert.Contains("IndexOutOfRangeException", File.ReadAllText(Path.Combine(dir, "ERROR.LOG")));
         }
         finally
         {
             Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
+    public void ReusedResult_EntryFails_LeavesTheResult()
+    {
+        // A service where every hash has a result and making an entry fails.
+        List<string> pages = new List<string>();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + ConverterPort + "/rppt_n/webservice/");
+        listener.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    string page = Path.GetFileName(context.Request.Url.AbsolutePath);
+                    lock (pages)
+                        pages.Add(page);
+                    context.Response.StatusCode = page == "create_user_entry.php" ? 500 : 200;
+                    byte[] reply = Encoding.UTF8.GetBytes(page == "create_origin_file.php" ? "1,false" : "true");
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }) { IsBackground = true }.Start();
+        string dir = Path.Combine(Path.GetTempPath(), "converter-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            File.WriteAllText(Path.Combine(dir, "deck.pptx"), "same bytes");
+            RunConverter(dir, "FILE g1 \"" + Path.Combine(dir, "deck.pptx") + "\" " + Convert.ToBase64String(Encoding.UTF8.GetBytes("deck.pptx")) + " common");
+            lock (pages)
+            {
+                Assert.Contains("create_user_entry.php", pages);
+                Assert.DoesNotContain("delete_by_file_hash.php", pages);
+            }
+        }
+        finally
+        {
+            listener.Close();
+            Directory.Delete(dir, true);
+        }
+    }
+
+    private static void RunConverter(string dir, string arguments)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Service.ConverterExe + "\" " + arguments);
+        info.UseShellExecute = false;
+        info.WorkingDirectory = dir;
+        using (Process converter = Process.Start(info))
+        {
+            Assert.True(converter.WaitForExit(60000));
+            Assert.Equal(0, converter.ExitCode);
         }
     }
 

@@ -110,31 +110,39 @@ namespace LordeTra.TelnoNo
             object _true = true;
 
             Microsoft.Office.Interop.Word._Application word_app = new Microsoft.Office.Interop.Word.Application();
-            Microsoft.Office.Interop.Word.Documents oDocs = word_app.Documents;
+            Microsoft.Office.Interop.Word._Document oDoc = null;
+            string outXPS;
+            try
+            {
+                Microsoft.Office.Interop.Word.Documents oDocs = word_app.Documents;
 
-            object fileNameObj = fileName;
-            // Opened with ConfirmConversions false and ReadOnly true, so no prompt appears and the
-            // upload is never modified.
-            Microsoft.Office.Interop.Word._Document oDoc = oDocs.Open(ref fileNameObj, ref _false, ref _true, ref oMissing, ref oMissing,
-                ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+                object fileNameObj = fileName;
+                // Opened with ConfirmConversions false and ReadOnly true, so no prompt appears and the
+                // upload is never modified.
+                oDoc = oDocs.Open(ref fileNameObj, ref _false, ref _true, ref oMissing, ref oMissing,
+                    ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
-            // XPS format  
-            string outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                // XPS format  
+                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
 
-            oDoc.ExportAsFixedFormat(outXPS,
-                Microsoft.Office.Interop.Word.WdExportFormat.wdExportFormatXPS,
-                false, Microsoft.Office.Interop.Word.WdExportOptimizeFor.wdExportOptimizeForPrint, 
-                Microsoft.Office.Interop.Word.WdExportRange.wdExportAllDocument, 1, 1, 
-                Microsoft.Office.Interop.Word.WdExportItem.wdExportDocumentContent, false, 
-                true, Microsoft.Office.Interop.Word.WdExportCreateBookmarks.wdExportCreateNoBookmarks, 
-                true, true, false, ref oMissing);
-
-            // Closed without saving and Word quit before rasterising, so the XPS is no longer held
-            // by Word.
-            object saveChanges = false;
-            oDoc.Close(ref saveChanges, ref oMissing, ref oMissing);
-            word_app.Quit(ref oMissing, ref oMissing, ref oMissing);
-            word_app = null;
+                oDoc.ExportAsFixedFormat(outXPS,
+                    Microsoft.Office.Interop.Word.WdExportFormat.wdExportFormatXPS,
+                    false, Microsoft.Office.Interop.Word.WdExportOptimizeFor.wdExportOptimizeForPrint, 
+                    Microsoft.Office.Interop.Word.WdExportRange.wdExportAllDocument, 1, 1, 
+                    Microsoft.Office.Interop.Word.WdExportItem.wdExportDocumentContent, false, 
+                    true, Microsoft.Office.Interop.Word.WdExportCreateBookmarks.wdExportCreateNoBookmarks, 
+                    true, true, false, ref oMissing);
+            }
+            finally
+            {
+                // Closed without saving and Word quit before rasterising, so the XPS is no longer held
+                // by Word; also when opening or exporting throws, so no Word is left running.
+                object saveChanges = false;
+                if (oDoc != null)
+                    oDoc.Close(ref saveChanges, ref oMissing, ref oMissing);
+                word_app.Quit(ref oMissing, ref oMissing, ref oMissing);
+                word_app = null;
+            }
 
             ConvXPS(sessionGUID, outXPS, of_id);
 
@@ -149,15 +157,25 @@ namespace LordeTra.TelnoNo
             object _true = true;
 
             Microsoft.Office.Interop.Excel.Application excel_app = new Microsoft.Office.Interop.Excel.Application();
-            // Opened with UpdateLinks false and ReadOnly true.
-            Microsoft.Office.Interop.Excel.Workbook oBook = excel_app.Workbooks.Open(fileName, _false, _true);
+            Microsoft.Office.Interop.Excel.Workbook oBook = null;
+            string outXPS;
+            try
+            {
+                // Opened with UpdateLinks false and ReadOnly true.
+                oBook = excel_app.Workbooks.Open(fileName, _false, _true);
 
-            // XPS format  
-            string outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
-            oBook.ExportAsFixedFormat(Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypeXPS, outXPS, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-            oBook.Close(false, Type.Missing, Type.Missing);
-            excel_app.Quit();
-            excel_app = null;
+                // XPS format  
+                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                oBook.ExportAsFixedFormat(Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypeXPS, outXPS, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            }
+            finally
+            {
+                // Also when opening or exporting throws, so no Excel is left running.
+                if (oBook != null)
+                    oBook.Close(false, Type.Missing, Type.Missing);
+                excel_app.Quit();
+                excel_app = null;
+            }
 
             ConvXPS(sessionGUID, outXPS, of_id);
 
@@ -168,22 +186,31 @@ namespace LordeTra.TelnoNo
             WebService.Inst.UpdatePercent(sessionGUID, 0);
 
             Microsoft.Office.Interop.PowerPoint.Application ppt_app = new Microsoft.Office.Interop.PowerPoint.Application();
-            // Opened read-only, untitled and without a window.
-            Microsoft.Office.Interop.PowerPoint.Presentation oBook = ppt_app.Presentations.Open(fileName,
-                Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse);
+            Microsoft.Office.Interop.PowerPoint.Presentation oBook = null;
+            string outXPS;
+            try
+            {
+                // Opened read-only, untitled and without a window.
+                oBook = ppt_app.Presentations.Open(fileName,
+                    Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse);
 
-            // XPS format  
-            string outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
-            oBook.ExportAsFixedFormat(outXPS, Microsoft.Office.Interop.PowerPoint.PpFixedFormatType.ppFixedFormatTypeXPS,
-                Microsoft.Office.Interop.PowerPoint.PpFixedFormatIntent.ppFixedFormatIntentScreen,
-                Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Interop.PowerPoint.PpPrintHandoutOrder.ppPrintHandoutVerticalFirst,
-                Microsoft.Office.Interop.PowerPoint.PpPrintOutputType.ppPrintOutputSlides, Microsoft.Office.Core.MsoTriState.msoFalse, null,
-                Microsoft.Office.Interop.PowerPoint.PpPrintRangeType.ppPrintAll, "", false, true, true, true, false, Type.Missing);
+                // XPS format  
+                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                oBook.ExportAsFixedFormat(outXPS, Microsoft.Office.Interop.PowerPoint.PpFixedFormatType.ppFixedFormatTypeXPS,
+                    Microsoft.Office.Interop.PowerPoint.PpFixedFormatIntent.ppFixedFormatIntentScreen,
+                    Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Interop.PowerPoint.PpPrintHandoutOrder.ppPrintHandoutVerticalFirst,
+                    Microsoft.Office.Interop.PowerPoint.PpPrintOutputType.ppPrintOutputSlides, Microsoft.Office.Core.MsoTriState.msoFalse, null,
+                    Microsoft.Office.Interop.PowerPoint.PpPrintRangeType.ppPrintAll, "", false, true, true, true, false, Type.Missing);
+            }
+            finally
+            {
+                // Also when opening or exporting throws, so no PowerPoint is left running.
+                if (oBook != null)
+                    oBook.Close();
 
-            oBook.Close();
-
-            ppt_app.Quit();
-            ppt_app = null;
+                ppt_app.Quit();
+                ppt_app = null;
+            }
 
             ConvXPS(sessionGUID, outXPS, of_id);
 
@@ -198,49 +225,55 @@ namespace LordeTra.TelnoNo
             // Open the document.  
             XpsDocument xpsDocument = new XpsDocument(fileName, FileAccess.Read);
           
-            FixedDocumentSequence fixedDocSequence = xpsDocument.GetFixedDocumentSequence();
-            var page_count = fixedDocSequence.DocumentPaginator.PageCount;
-            for (int i = 0; i < page_count; i++)
+            try
             {
-                Console.WriteLine("XPS Process {0}/{1}", i + 1, page_count);
-
-                string png_name = Directory.GetCurrentDirectory() + string.Format(@"\{0}-{1}.PNG", sessionGUID, i);
-
-                // Page sizes are in 1/96-inch units, so doubling them at 192 DPI keeps the page at
-                // its layout size with twice the pixels, e.g. an 816-wide page becomes 1632
-                // pixels.
-                DocumentPage page = fixedDocSequence.DocumentPaginator.GetPage(i);
-
-                // Create a render bitmap and push the surface to it  
-                RenderTargetBitmap renderBitmap = new RenderTargetBitmap((Int32)page.Size.Width * 2,
-                 (Int32)page.Size.Height * 2, 192d, 192d, PixelFormats.Default);
-
-                renderBitmap.Render(page.Visual);
-
-                PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
-                pngEncoder.Frames.Add(BitmapFrame.Create(renderBitmap));
-
-                // Goes through a PNG file because the image converter reads only from a path.
-                using (FileStream fs = new FileStream(png_name, FileMode.Create, FileAccess.Write))
+                FixedDocumentSequence fixedDocSequence = xpsDocument.GetFixedDocumentSequence();
+                var page_count = fixedDocSequence.DocumentPaginator.PageCount;
+                for (int i = 0; i < page_count; i++)
                 {
-                    pngEncoder.Save(fs);
-                    fs.Close();
+                    Console.WriteLine("XPS Process {0}/{1}", i + 1, page_count);
+
+                    string png_name = Directory.GetCurrentDirectory() + string.Format(@"\{0}-{1}.PNG", sessionGUID, i);
+
+                    // Page sizes are in 1/96-inch units, so doubling them at 192 DPI keeps the page at
+                    // its layout size with twice the pixels, e.g. an 816-wide page becomes 1632
+                    // pixels.
+                    DocumentPage page = fixedDocSequence.DocumentPaginator.GetPage(i);
+
+                    // Create a render bitmap and push the surface to it  
+                    RenderTargetBitmap renderBitmap = new RenderTargetBitmap((Int32)page.Size.Width * 2,
+                     (Int32)page.Size.Height * 2, 192d, 192d, PixelFormats.Default);
+
+                    renderBitmap.Render(page.Visual);
+
+                    PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
+                    pngEncoder.Frames.Add(BitmapFrame.Create(renderBitmap));
+
+                    // Goes through a PNG file because the image converter reads only from a path.
+                    using (FileStream fs = new FileStream(png_name, FileMode.Create, FileAccess.Write))
+                    {
+                        pngEncoder.Save(fs);
+                        fs.Close();
+                    }
+
+                    byte[] lz4_v3_bytes, pic_bytes;
+
+                    ImgUtility.ConvertImgFileV3LZ4(png_name, out lz4_v3_bytes, out pic_bytes);
+
+                    WebService.Inst.AddNewPage(of_id, ImgUtility.GetHash(lz4_v3_bytes), pic_bytes, lz4_v3_bytes);
+
+                    File.Delete(png_name);
+
+                    // Same progress rule as the photo group.
+                    int percentage = Math.Max(i * 100 / page_count, 1);
+                    WebService.Inst.UpdatePercent(sessionGUID, percentage);
                 }
-
-                byte[] lz4_v3_bytes, pic_bytes;
-
-                ImgUtility.ConvertImgFileV3LZ4(png_name, out lz4_v3_bytes, out pic_bytes);
-
-                WebService.Inst.AddNewPage(of_id, ImgUtility.GetHash(lz4_v3_bytes), pic_bytes, lz4_v3_bytes);
-
-                File.Delete(png_name);
-
-                // Same progress rule as the photo group.
-                int percentage = Math.Max(i * 100 / page_count, 1);
-                WebService.Inst.UpdatePercent(sessionGUID, percentage);
             }
-
-            xpsDocument.Close();
+            finally
+            {
+                // Also when a page fails, so the file is not held.
+                xpsDocument.Close();
+            }
         }
 
         void ConvPDF(string sessionGUID, string fileName, int of_id)

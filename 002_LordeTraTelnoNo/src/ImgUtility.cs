@@ -17,8 +17,9 @@ namespace LordeTra.TelnoNo
         /// </summary>
         public static string GetHash(byte[] raw)
         {
-            HashAlgorithm HashAlgthem = new SHA1CryptoServiceProvider();
-            byte[] HashValue = HashAlgthem.ComputeHash(raw);
+            byte[] HashValue;
+            using (HashAlgorithm HashAlgthem = new SHA1CryptoServiceProvider())
+                HashValue = HashAlgthem.ComputeHash(raw);
             StringBuilder Output = new StringBuilder();
             foreach (byte p in HashValue)
                 Output.AppendFormat("{0:x2}", p);

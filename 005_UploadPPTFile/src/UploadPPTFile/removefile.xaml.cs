@@ -56,6 +56,15 @@ namespace UploadPPTFile
             get;
             set;
         }
+
+        /// <summary>
+        /// 服务器上的条目id
+        /// </summary>
+        public int bid
+        {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -85,6 +94,7 @@ namespace UploadPPTFile
             foreach (BidAndFileName fileName in GetDataJson.lstBidAndName)
             {
                 fileData = new ServerFileData(false, fileName.fileName);
+                fileData.bid = fileName.bid;
                 lstServerFileData.Add(fileData);
                 lstServerFileDataBak.Add(fileData);
             }
@@ -104,7 +114,7 @@ namespace UploadPPTFile
             {
                 if (data.bChecked)
                 {
-                    if (!RemoveFileFromServer(data.fileName))
+                    if (!RemoveFileFromServer(data.bid))
                     {
                         break;
                     }
@@ -138,18 +148,8 @@ namespace UploadPPTFile
         /// <summary>
         /// 从服务器删除文件
         /// </summary>
-        private bool RemoveFileFromServer(string fileName)
+        private bool RemoveFileFromServer(int bid)
         {
-            int bid=0;
-            foreach (BidAndFileName uniqName in GetDataJson.lstBidAndName)
-            {
-                if (uniqName.fileName == (fileName))
-                {
-                    bid = uniqName.bid;
-                    break;
-                }
-            }
-
             string strUrl = string.Format("http://{0}:21666/rppt_n/webservice/delete_user_entry.php?b_id={1}",
                                             MainWindow.hostIpAddress, bid);
             try
@@ -164,6 +164,7 @@ namespace UploadPPTFile
 
                 StreamReader sr = new StreamReader(resultStream);
                 string responseData = sr.ReadToEnd();
+                response.Close();
             }
             catch (Exception)
             {
@@ -196,9 +197,8 @@ namespace UploadPPTFile
         }
 
         /// <summary>
-        /// Clicking a title toggles every entry whose display text matches, so truncated names that
-        /// share their first 45 characters toggle together; the list is rebuilt so the check boxes
-        /// redraw.
+        /// Clicking a title toggles the entry it shows, even when other truncated names share its
+        /// first 45 characters; the list is rebuilt so the check boxes redraw.
         /// </summary>
         private void MouseLeftButtonDown_SelectItem(object sender, MouseButtonEventArgs e)
         {
@@ -206,7 +206,7 @@ namespace UploadPPTFile
             TextBlock tb = (sender as TextBlock);
             for (int i = 0; i < lstServerFileDataBak.Count; i++)
             {
-                if (tb.Text == lstServerFileDataBak[i].displayFileName)
+                if (tb.DataContext == lstServerFileDataBak[i])
                 {
                     lstServerFileDataBak[i].bChecked = !lstServerFileDataBak[i].bChecked;
                 }

@@ -165,12 +165,12 @@ namespace UploadPPTFile
         // 判断上传文件类型
         private bool InvalidFile(string fileNamePath)
         {
-            // Returns false with no message when there is no dot; the extension check is
-            // case-sensitive, so "PPTX" is rejected.
+            // Returns false with no message when there is no dot; the extension check ignores
+            // case, so "PPTX" passes.
             int lastPoint = fileNamePath.LastIndexOf('.');
             if (lastPoint == -1)
                 return false;
-            string fileType = fileNamePath.Substring(lastPoint + 1, fileNamePath.Length - lastPoint - 1);
+            string fileType = fileNamePath.Substring(lastPoint + 1, fileNamePath.Length - lastPoint - 1).ToLower();
             if (fileType != "ppt" && fileType != "pptx" && fileType != "doc" && fileType != "docx" &&
                 fileType != "xls" && fileType != "xlsx" && fileType != "pdf")
             {
@@ -230,56 +230,75 @@ namespace UploadPPTFile
                 StreamReader dsr = new StreamReader(st);
                 // The server's first response line is taken as the guid used by every status poll.
                 guidUploadFile = dsr.ReadLine();
+                webre.Close();
             }
             catch (Exception ex)
             {
+                // A failed upload is reported and nothing is polled.
+                MyMsgBox_Fail myMessageBox = new MyMsgBox_Fail("      Upload to Magic 3D PPT Fail");
+                myMessageBox.Show();
+                return;
             }
-            // Polling and the animation start even when the upload threw, in which case
-            // guidUploadFile may be null.
+            // Polling and the animation start only after the upload went through.
             this.statusTimer.IsEnabled = true;
             this.StartAnimationProcess();
         }
 
         private void GetUploadPercent(object sender, EventArgs e)
         {
-            WebServicePostData post = new WebServicePostData();
-            string upFileUrl = string.Format("http://{0}:21666/rppt_n/webservice/get_upload_status.php?guid={1}", hostIpAddress, guidUploadFile);
-            HttpWebRequest wra = (HttpWebRequest)WebRequest.Create(upFileUrl);
-            post.PostData(wra);
-            WebResponse webre = wra.GetResponse();
-            Stream st = webre.GetResponseStream();
-            StreamReader dsr = new StreamReader(st);
-            string str = dsr.ReadToEnd();
-
-            // The status reply is expected as "percent,uid"; fewer than two fields skips this tick
-            // and waits for the next one.
-            string[] strRet = str.Split(new char[] { ',' });
-            if (strRet.Length < 2)
-                return;
-
-            int percent = 0;
-            // An empty field counts as 0; a non-numeric one makes int.Parse throw.
-            if (strRet[0] != "" )
-                percent = int.Parse(strRet[0]);
-            int uid = 0;
-            if (strRet[1] != "")
-                uid = int.Parse(strRet[1]);
-            this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
+            try
             {
-                this.tbUploadPercent.Text = string.Format("{0}%", percent);
-                this.tbUploadPercent.Foreground = Brushes.White;
-                this.pbUploadPercent.Value = percent;
-            }));
-            
-            // The timer is stopped before showing so the viewer is launched or notified only once.
-            if (percent >= 100)
-            {
-                this.statusTimer.IsEnabled = false;
-                StopAnimationProcess();
-                if (App.opeMode == App.SHOW_FILE)
+                WebServicePostData post = new WebServicePostData();
+                string upFileUrl = string.Format("http://{0}:21666/rppt_n/webservice/get_upload_status.php?guid={1}", hostIpAddress, guidUploadFile);
+                HttpWebRequest wra = (HttpWebRequest)WebRequest.Create(upFileUrl);
+                post.PostData(wra);
+                WebResponse webre = wra.GetResponse();
+                Stream st = webre.GetResponseStream();
+                StreamReader dsr = new StreamReader(st);
+                string str = dsr.ReadToEnd();
+                webre.Close();
+
+                // The status reply is expected as "percent,uid"; fewer than two fields skips this tick
+                // and waits for the next one.
+                string[] strRet = str.Split(new char[] { ',' });
+                if (strRet.Length < 2)
+                    return;
+
+                int percent = 0;
+                // An empty field counts as 0; a non-numeric one makes int.Parse throw.
+                if (strRet[0] != "" )
+                    percent = int.Parse(strRet[0]);
+                int uid = 0;
+                if (strRet[1] != "")
+                    uid = int.Parse(strRet[1]);
+                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
                 {
-                    this.ShowWith3dPPT(uid);
+                    this.tbUploadPercent.Text = string.Format("{0}%", percent);
+                    this.tbUploadPercent.Foreground = Brushes.White;
+                    this.pbUploadPercent.Value = percent;
+                }));
+            
+                // The timer is stopped before showing so the viewer is launched or notified only once.
+                if (percent >= 100)
+                {
+                    this.statusTimer.IsEnabled = false;
+                    StopAnimationProcess();
+                    if (App.opeMode == App.SHOW_FILE)
+                    {
+                        this.ShowWith3dPPT(uid);
+                    }
                 }
+                // The converter marks a failed conversion -2: polling stops and the user is told.
+                else if (percent < 0)
+                {
+                    this.statusTimer.IsEnabled = false;
+                    MyMsgBox_Fail myMessageBox = new MyMsgBox_Fail("      Convert to 3D Fail");
+                    myMessageBox.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                // An unreachable server or a non-numeric field skips this tick, as a short reply does.
             }
         }
 
@@ -427,16 +446,17 @@ namespace UploadPPTFile
                 for (int l = 0; l < 4; ciph[l] = hdr[l], l++) ;
                 hdr = System.BitConverter.GetBytes(pLen);
                 for (int l = 0; l < 4; ciph[l + 4] = hdr[l], l++) ;
-                clientSock.Send(ciph);
+                clientSock.Send(ciph, pLen, SocketFlags.None);
             }
             catch (Exception ex)
             {
 
             }
 
-            // Shutdown runs after the catch as well; if Connect failed, the socket is not
-            // connected and this call can throw.
-            clientSock.Shutdown(SocketShutdown.Both);
+            // Shutdown runs after the catch as well, only on a connected socket: if Connect failed,
+            // it would throw.
+            if (clientSock.Connected)
+                clientSock.Shutdown(SocketShutdown.Both);
             clientSock.Close();
         }
 

@@ -37,11 +37,12 @@ namespace RALNOLIO.Multitouch {
         }
 
         /// <summary>
-        /// Always builds a new socket client without disposing the current one, unlike
-        /// LaunchInputClient.
+        /// Always builds a new socket client, after disposing the current one.
         /// </summary>
         public static void ReConnect() {
             TouchEntry.Init(m_touchEventManager);
+            if (currClient != null)
+                currClient.Dispose();
             currClient = (MTDataClient)Activator.CreateInstance(typeof(MTSocketClient));
             currClient.Init();
         }

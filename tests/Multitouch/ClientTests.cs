@@ -59,6 +59,9 @@ namespace Tests.Multitouch
             Assert.True(server.ParserXml2ServerInfor(Xml("<invoke name=\"version\"><arguments><number>1</number><number>9</number><number>2</number><number>7</number><string>20120817</string></arguments></invoke>")));
             Assert.False(server.isOldVersion);
             Assert.Equal(SocketProtocolFormat.Format0x0102, server.protocolFormat);
+            server = NewServer();
+            Assert.True(server.ParserXml2ServerInfor(Xml("<?xml version=\"1.0\"?><invoke name=\"version\"><arguments><number>2</number><number>0</number><number>0</number><number>0</number><string /></arguments></invoke>")));
+            Assert.False(server.isOldVersion);
 
             int x = 0, y = 0;
             Assert.True(server.ParserXml2Resolution(Xml("<invoke name=\"resolution\"><arguments><object><property id=\"y\"><number>1080</number></property><property id=\"x\"><number>1920</number></property></object></arguments></invoke>"), ref x, ref y));

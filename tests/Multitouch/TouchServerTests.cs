@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using RALNOLIO.Multitouch;
 using TouchServer;
@@ -96,6 +99,45 @@ namespace Tests.Multitouch
             MultiTouch.Init(this);
 
             Assert.Equal(new[] { "down 1 5 6 7 8", "end" }, WaitForFrames(1));
+        }
+
+        const string Info = "<invoke name=\"information\"><arguments><number>930</number><number>520</number><string>p</string></arguments></invoke>\0";
+        const string Frame = "<invoke name=\"frame\"><arguments><number>1</number><number>0</number><object><property id=\"0\"><array>"
+            + "<number>0</number><number>0</number><number>5</number><number>6</number><number>7</number><number>8</number></array></property></object></arguments></invoke>\0";
+
+        // For messages the stand-in does not send, a server of the test's own: it answers the first request with
+        // version 1.8 (old) or 1.9, waits for a newer client's next request, then sends the messages as they are.
+        string[] Serve(bool old, string messages)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            TouchOptions.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            MultiTouch.Init(this);
+            using (Socket s = listener.AcceptSocket()) {
+                var buffer = new byte[4096];
+                s.ReceiveTimeout = 5000;
+                s.Receive(buffer);
+                s.Send(Encoding.ASCII.GetBytes("<invoke name=\"version\"><arguments><number>1</number><number>" + (old ? 8 : 9)
+                    + "</number><number>0</number><number>0</number><string /></arguments></invoke>\0"));
+                if (old) Thread.Sleep(300); else s.Receive(buffer);
+                s.Send(Encoding.ASCII.GetBytes(messages));
+                string[] got = WaitForFrames(1);
+                listener.Stop();
+                return got;
+            }
+        }
+
+        [Fact]
+        public void EmptyDeclaredAndBareMessagesAreSkipped()
+        {
+            Assert.Equal(new[] { "down 0 5 6 7 8", "end" }, Serve(false, "\0<?xml version=\"1.0\"?>" + Info + "<invoke name=\"frame\" />\0" + Frame));
+            Assert.Equal(930, PhysicalScreenWidth);
+        }
+
+        [Fact]
+        public void OldServerIsRead()
+        {
+            Assert.Equal(new[] { "down 0 5 6 7 8", "end" }, Serve(true, Info + Frame));
         }
     }
 }

@@ -178,6 +178,8 @@ namespace RALNOLIO.Multitouch.Client {
                 Sock.BeginConnect(
                     ep, new AsyncCallback(ConnectOrNotCallback), Sock);
             } catch (Exception) {
+                if (onConnectErrorEventHandler != null)
+                    onConnectErrorEventHandler(this, new SocketEventArgs(Sock));
             }
         }
 
@@ -229,6 +231,9 @@ namespace RALNOLIO.Multitouch.Client {
                         onDataReceivedEventHandler(this, new DataReceivedEventArgs(text, Sock));
                 }
             } catch (Exception) {
+                // A handler that threw has not armed the next receive; a broken socket is left.
+                if (IsConnected)
+                    Receive();
             }
         }
 
@@ -249,6 +254,11 @@ namespace RALNOLIO.Multitouch.Client {
             return false;
         }
         void SendCallback(IAsyncResult ar) {
+            try {
+                ((System.Net.Sockets.Socket)ar.AsyncState).EndSend(ar);
+            } catch (Exception) {
+                return;
+            }
             if (onDataSendEventHandler != null)
                 onDataSendEventHandler(this, new SocketEventArgs(Sock));
         }
@@ -512,6 +522,8 @@ namespace RALNOLIO.Multitouch.Client {
 
                 SOCKET.Receive();
             }
+            else // Older servers are sent nothing more; their data needs a receive too.
+                SOCKET.Receive();
         }
 
         /// <summary>
@@ -523,9 +535,8 @@ namespace RALNOLIO.Multitouch.Client {
 
             if (!String.IsNullOrEmpty(DataStr)) {
                 var index = DataStr.IndexOf('\0');
-                // An index of 0 ends the loop, so an empty message at the front stops parsing
-                // until the buffer changes.
-                while (index > 0) {
+                // An empty message at the front (index 0) is removed like any other.
+                while (index >= 0) {
                     var str = DataStr.Substring(0, index);
 
                     if (ConvertStringToXML(str)) {
@@ -559,11 +570,11 @@ namespace RALNOLIO.Multitouch.Client {
             for (int i = 0; i < nodeList.Count; i++) {
 
                 XmlNode node = nodeList.Item(i);
-                if (node.Attributes["name"] != null) {
+                if (node.Attributes != null && node.Attributes["name"] != null) {
                     String ss = node.Attributes["name"].Value;
                     if (ss == "frame") {
-                        XmlNodeList argumentNodeList = node.SelectNodes("arguments")[0].ChildNodes;
                         try {
+                            XmlNodeList argumentNodeList = node.SelectNodes("arguments")[0].ChildNodes;
 
                             // The touches are expected in the third child of the arguments node.
                             XmlNode arg_ = argumentNodeList.Item(2);

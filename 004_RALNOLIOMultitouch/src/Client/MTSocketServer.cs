@@ -54,9 +54,9 @@ namespace RALNOLIO.Multitouch.Client
 						fullVersion = _major + "." + _minor + "." + _build + "." + _release;
 
 						this.isOldVersion = false;
-						// Only a server version whose minor number is above 8 (for example 1.9)
-						// switches to Format0x0102. Otherwise the server is marked as old.
-						if (_major >= 1 && _minor > 8) {
+						// A server version above 1.8 (for example 1.9 or 2.0) switches to
+						// Format0x0102. Otherwise the server is marked as old.
+						if (_major > 1 || (_major == 1 && _minor > 8)) {
 								this.protocolFormat = SocketProtocolFormat.Format0x0102;
 						}
 						else {
@@ -77,11 +77,11 @@ namespace RALNOLIO.Multitouch.Client
 								temp = xnl.Item(i);
 
 								// Only the top-level children of the document are scanned.
-								if (temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "version") {
-
-										XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].ChildNodes;
+								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "version") {
 
 										try {
+												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].ChildNodes;
+
 												int major = int.Parse(xnl2 [0].InnerText);
 												int minor = int.Parse(xnl2 [1].InnerText);
 												int release = int.Parse(xnl2 [2].InnerText);
@@ -111,7 +111,7 @@ namespace RALNOLIO.Multitouch.Client
 								// Arguments are matched by their id attribute, x or y, so their
 								// order does not matter. A missing one leaves the caller's value
 								// unchanged.
-								if (temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "resolution") {
+								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "resolution") {
 										try {
 												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].SelectNodes ("object") [0].ChildNodes;
 
@@ -151,7 +151,7 @@ namespace RALNOLIO.Multitouch.Client
 						for (int i = 0; i < xnl.Count; i++) {
 								temp = xnl.Item(i);
 
-								if (temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "information") {
+								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "information") {
 										try {
 												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].ChildNodes;    
 

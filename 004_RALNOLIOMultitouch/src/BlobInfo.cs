@@ -50,9 +50,11 @@ namespace RALNOLIO.Multitouch {
             touchInfo.DownObj = this.DownObj;
             touchInfo.DownX = this.DownX;
             touchInfo.DownY = this.DownY;
+            touchInfo.DownUP = this.DownUP;
 
             touchInfo.LastX = this.LastX;
             touchInfo.LastY = this.LastY;
+            touchInfo.LastUP = this.LastUP;
 
             touchInfo.TouchDownFrameID = this.TouchDownFrameID;
 

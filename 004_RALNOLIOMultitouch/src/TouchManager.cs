@@ -104,7 +104,8 @@ namespace RALNOLIO.Multitouch
 			// we'll compute the average pan/zoom/rotate of the finger pairing
 			for (int i = 0; i < TouchIDs.Count; i++) {
 				// Pairs the current and previous center with each touch's current and previous
-				// position; for a skipped pair the previous values of the fields are summed again.
+				// position; a skipped pair adds nothing.
+				_translateVelocity.X = _translateVelocity.Y = _angleVelocity = _scaleVelocity = 0;
 				CalculateDualManipulation(Center, lastCenter, new Point(Blob.blobs[TouchIDs[i]].X, Blob.blobs[TouchIDs[i]].Y), new Point(Blob.blobs[TouchIDs[i]].LastX, Blob.blobs[TouchIDs[i]].LastY));
 				vec.X += _translateVelocity.X;
 				vec.Y += _translateVelocity.Y;

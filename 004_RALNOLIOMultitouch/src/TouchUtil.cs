@@ -237,12 +237,12 @@ namespace RALNOLIO.Multitouch
 						if (double.IsInfinity(k2))//液滴2,即轨迹2垂直线段
             {
 								resultX = startPt2.X;
-								// Only the X ranges of the two segments are checked here, not the
-								// Y ranges.
+								// The crossing must also lie within the vertical segment's Y range.
 								if (isInRange(resultX, startPt1.X, startPt1.X + v1.X) && isInRange(resultX, startPt2.X, startPt2.X + v2.X)) {
 										resultY = startPt1.Y - k1 * (startPt1.X - resultX);
 
-										return new Point(resultX, resultY);
+										if (isInRange(resultY, startPt2.Y, startPt2.Y + v2.Y))
+												return new Point(resultX, resultY);
 								}
 						}
 						else if (double.IsInfinity(k1))//液滴1,即轨迹1垂直线段
@@ -251,7 +251,8 @@ namespace RALNOLIO.Multitouch
 								if (isInRange(resultX, startPt1.X, startPt1.X + v1.X) && isInRange(resultX, startPt2.X, startPt2.X + v2.X)) {
 										resultY = startPt2.Y - k2 * (startPt2.X - resultX);
 
-										return new Point(resultX, resultY);
+										if (isInRange(resultY, startPt1.Y, startPt1.Y + v1.Y))
+												return new Point(resultX, resultY);
 								}
 						}
 						else {

@@ -87,6 +87,21 @@ namespace Tests.Multitouch
             p = TouchUtil.vectorCrossing(new Point(1, -1), new Vector(0, 2), new Point(0, 0), new Vector(2, 2));
             Assert.Equal(1, p.X, 6);
             Assert.Equal(1, p.Y, 6);
+
+            // The second segment is vertical, x = 1 from y = -1 to y = 1; y = 2x meets its line at y = 2.
+            Assert.Null(TouchUtil.vectorCrossing(new Point(0, 0), new Vector(2, 4), new Point(1, -1), new Vector(0, 2)));
+        }
+
+        [Fact]
+        public void CloneKeepsDownAndLastWorldPoints()
+        {
+            cam.GetComponent<Camera>().orthographic = true;
+            Blob.UpdateTouchBlob(2, 100, 50, 10, 10, 0);
+            Blob.UpdateTouchBlob(2, 110, 45, 10, 10, 1);
+            Blob.UpdateTouchBlob(2, 130, 40, 10, 10, 2);
+            BlobInfo b = Blob.blobs[2], c = b.Clone();
+            Assert.Equal(b.DownUP, c.DownUP);
+            Assert.Equal(b.LastUP, c.LastUP);
         }
 
         [Fact]

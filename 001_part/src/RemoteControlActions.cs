@@ -540,6 +540,8 @@ public class RemoteControlActions : MonoBehaviour
         {
             mRotateTouch.RotateDirection = false;
         }
+        // picNumber is at least 12 here, because CommonVariables.loadTexture2D pads a shorter deck
+        // to 12 slots, so this turn, like RotatedToEnd's, takes at least a second.
         iTween.RotateAdd(rotatedObject, iTween.Hash("amount", new Vector3(0.0f, tmpAngle, 0.0f), "easetype", iTween.EaseType.easeInOutQuad, "time", CommonVariables.picNumber / 10));
     }
 }

@@ -123,7 +123,7 @@ namespace LordeTra.TelnoNo
                     ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
                 // XPS format  
-                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                outXPS = Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
 
                 oDoc.ExportAsFixedFormat(outXPS,
                     Microsoft.Office.Interop.Word.WdExportFormat.wdExportFormatXPS,
@@ -165,7 +165,7 @@ namespace LordeTra.TelnoNo
                 oBook = excel_app.Workbooks.Open(fileName, _false, _true);
 
                 // XPS format  
-                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                outXPS = Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
                 oBook.ExportAsFixedFormat(Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypeXPS, outXPS, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
             }
             finally
@@ -186,17 +186,17 @@ namespace LordeTra.TelnoNo
             WebService.Inst.UpdatePercent(sessionGUID, 0);
 
             Microsoft.Office.Interop.PowerPoint.Application ppt_app = new Microsoft.Office.Interop.PowerPoint.Application();
-            Microsoft.Office.Interop.PowerPoint.Presentation oBook = null;
+            Microsoft.Office.Interop.PowerPoint.Presentation oPresentation = null;
             string outXPS;
             try
             {
                 // Opened read-only, untitled and without a window.
-                oBook = ppt_app.Presentations.Open(fileName,
+                oPresentation = ppt_app.Presentations.Open(fileName,
                     Microsoft.Office.Core.MsoTriState.msoTrue, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoFalse);
 
                 // XPS format  
-                outXPS = System.IO.Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
-                oBook.ExportAsFixedFormat(outXPS, Microsoft.Office.Interop.PowerPoint.PpFixedFormatType.ppFixedFormatTypeXPS,
+                outXPS = Directory.GetCurrentDirectory() + string.Format(@"\{0}.xps", sessionGUID);
+                oPresentation.ExportAsFixedFormat(outXPS, Microsoft.Office.Interop.PowerPoint.PpFixedFormatType.ppFixedFormatTypeXPS,
                     Microsoft.Office.Interop.PowerPoint.PpFixedFormatIntent.ppFixedFormatIntentScreen,
                     Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Interop.PowerPoint.PpPrintHandoutOrder.ppPrintHandoutVerticalFirst,
                     Microsoft.Office.Interop.PowerPoint.PpPrintOutputType.ppPrintOutputSlides, Microsoft.Office.Core.MsoTriState.msoFalse, null,
@@ -205,8 +205,8 @@ namespace LordeTra.TelnoNo
             finally
             {
                 // Also when opening or exporting throws, so no PowerPoint is left running.
-                if (oBook != null)
-                    oBook.Close();
+                if (oPresentation != null)
+                    oPresentation.Close();
 
                 ppt_app.Quit();
                 ppt_app = null;

@@ -18,8 +18,8 @@ namespace LordeTra.TelnoNo
         public static string GetHash(byte[] raw)
         {
             byte[] HashValue;
-            using (HashAlgorithm HashAlgthem = new SHA1CryptoServiceProvider())
-                HashValue = HashAlgthem.ComputeHash(raw);
+            using (HashAlgorithm hashAlgorithm = new SHA1CryptoServiceProvider())
+                HashValue = hashAlgorithm.ComputeHash(raw);
             StringBuilder Output = new StringBuilder();
             foreach (byte p in HashValue)
                 Output.AppendFormat("{0:x2}", p);
@@ -29,7 +29,7 @@ namespace LordeTra.TelnoNo
         /// Draws the source stretched into exactly the requested size at 96 DPI, optionally flipped
         /// vertically.
         /// </summary>
-        public static BitmapFrame ResizeBitmap(BitmapFrame source, int requiedWidth, int requiredHeight, bool reverY)
+        public static BitmapFrame ResizeBitmap(BitmapFrame source, int requiredWidth, int requiredHeight, bool reverseY)
         {
             // An odd height is rounded up to even, so the result may be one pixel taller than
             // requested.
@@ -38,9 +38,9 @@ namespace LordeTra.TelnoNo
                 //把高修正為偶數
                 requiredHeight++;
             }
-            Rect rect = new Rect(0, 0, requiedWidth, requiredHeight);
+            Rect rect = new Rect(0, 0, requiredWidth, requiredHeight);
             DrawingGroup dg = new DrawingGroup();
-            if(reverY)
+            if(reverseY)
                 dg.Transform = new ScaleTransform(1, -1, 0, requiredHeight / 2);
             RenderOptions.SetBitmapScalingMode(dg, BitmapScalingMode.HighQuality);
             dg.Children.Add(new ImageDrawing(source, rect));
@@ -49,7 +49,7 @@ namespace LordeTra.TelnoNo
             {
                 dc.DrawDrawing(dg);
             }
-            RenderTargetBitmap bmp = new RenderTargetBitmap(requiedWidth, requiredHeight, 96, 96, PixelFormats.Default);
+            RenderTargetBitmap bmp = new RenderTargetBitmap(requiredWidth, requiredHeight, 96, 96, PixelFormats.Default);
             bmp.Render(dv);
             return BitmapFrame.Create(bmp);
         }
@@ -60,31 +60,31 @@ namespace LordeTra.TelnoNo
         /// </summary>
         public static void ConvertImgFileV3LZ4(string filename, out byte[] rgb_lz4_v3_bytes, out byte[] pic_bytes)
         {
-            string ext_name = System.IO.Path.GetExtension(filename).ToUpper();
-            BitmapDecoder originDecorder = null;
+            string ext_name = Path.GetExtension(filename).ToUpper();
+            BitmapDecoder originDecoder = null;
             if (ext_name == ".JPEG" || ext_name == ".JPG")
-                originDecorder = BitmapDecoder.Create(
+                originDecoder = BitmapDecoder.Create(
                     new Uri(filename), BitmapCreateOptions.None, BitmapCacheOption.OnLoad) as JpegBitmapDecoder;
             else if (ext_name == ".PNG")
-                originDecorder = BitmapDecoder.Create(
+                originDecoder = BitmapDecoder.Create(
                     new Uri(filename), BitmapCreateOptions.None, BitmapCacheOption.OnLoad) as PngBitmapDecoder;
             else if (ext_name == ".BMP")
-                originDecorder = BitmapDecoder.Create(
+                originDecoder = BitmapDecoder.Create(
                     new Uri(filename), BitmapCreateOptions.None, BitmapCacheOption.OnLoad) as BmpBitmapDecoder;
             else if (ext_name == ".GIF")
-                originDecorder = BitmapDecoder.Create(
+                originDecoder = BitmapDecoder.Create(
                     new Uri(filename), BitmapCreateOptions.None, BitmapCacheOption.OnLoad) as GifBitmapDecoder;
 
-            if (originDecorder == null)
+            if (originDecoder == null)
             {
-                System.Console.WriteLine("Error! FileName = {0} FileExt = {1}", filename, ext_name);
+                Console.WriteLine("Error! FileName = {0} FileExt = {1}", filename, ext_name);
                 rgb_lz4_v3_bytes = null;
                 pic_bytes = null;
                 return;
             }
 
             // Only the first frame is used, so animated GIFs give one page.
-            BitmapFrame origin = originDecorder.Frames[0];
+            BitmapFrame origin = originDecoder.Frames[0];
 
             origin.Freeze();
             BitmapFrame fulldpiFrame = null;
@@ -123,10 +123,10 @@ namespace LordeTra.TelnoNo
             // Uses the device-independent size for the aspect ratio; e.g. a 1600x1200 source gives
             // a 666x500 preview.
             var halfdpiFrame = ResizeBitmap(origin, (int)((origin.Width / origin.Height) * 500), 500, false);
-            var jpegEncorder = new JpegBitmapEncoder();
-            jpegEncorder.Frames.Add(halfdpiFrame);
+            var jpegEncoder = new JpegBitmapEncoder();
+            jpegEncoder.Frames.Add(halfdpiFrame);
             var jpgStream = new MemoryStream();
-            jpegEncorder.Save(jpgStream);
+            jpegEncoder.Save(jpgStream);
 
             pic_bytes = jpgStream.ToArray();
         }

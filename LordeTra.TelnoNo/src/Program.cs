@@ -21,7 +21,7 @@ namespace LordeTra.TelnoNo
                 {
                     string sessionGUID = args[1];
                     string fileName = args[2];
-                    string fileTitle = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(args[3]));
+                    string fileTitle = Encoding.UTF8.GetString(Convert.FromBase64String(args[3]));
                     string userName = args[4];
                     Console.WriteLine("FILE {0} {1} {2} {3}", sessionGUID, fileName, fileTitle, userName);
 

@@ -12,7 +12,7 @@ namespace LordeTra.TelnoNo
     class WebService
     {
         private const string url = "http://127.0.0.1:21666/rppt_n/webservice/";
-        private WebClient wClient = new WebClient();
+        private WebClient wClient;
         
         private static WebService instance = null;
         private WebService()
@@ -73,8 +73,7 @@ namespace LordeTra.TelnoNo
             formData.Add("USERNAME", userName);
             formData.Add("FILETITLE", fileTitle);
             formData.Add("OF_ID", of_id.ToString());
-            byte[] result = null;
-            result = wClient.UploadValues(url + "create_user_entry.php", "POST", formData);
+            byte[] result = wClient.UploadValues(url + "create_user_entry.php", "POST", formData);
             // The reply body must be exactly the integer entry id.
             return Convert.ToInt32( System.Text.Encoding.UTF8.GetString(result) );
         }

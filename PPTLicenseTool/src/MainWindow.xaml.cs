@@ -15,7 +15,7 @@ namespace PPTLicenseTool
         public Storyboard loadStory;
 
         // Each button works once until its message box gives it back.
-        public Boolean canAcivate = true;
+        public Boolean canActivate = true;
         public Boolean canCancel = true;
 
         public MainWindow()
@@ -52,9 +52,9 @@ namespace PPTLicenseTool
 
         private void ActivateWindow(object sender, MouseButtonEventArgs e)
         {
-            if (!canAcivate)
+            if (!canActivate)
                 return;
-            canAcivate = false;
+            canActivate = false;
             actTx.Text = "Activating...";
             loading.Visibility = Visibility.Visible;
             loadStory.Begin();
@@ -73,7 +73,7 @@ namespace PPTLicenseTool
             if (!canCancel)
                 return;
             canCancel = false;
-            canAcivate = false;
+            canActivate = false;
             cancelBar.Opacity = 0.5;
             new MyMessageBox("Activation cancelled. Press OK to start Magic 3D PPT.", this, false).Show();
         }

@@ -13,26 +13,26 @@ namespace PPTLicenseTool
     /// </summary>
     public partial class MyMessageBox : Window
     {
-        private String currentWorkingDir;
+        private String executableDir;
         private MainWindow parent;
-        private Boolean isAcivate;
+        private Boolean isActivate;
 
-        public MyMessageBox(String message,MainWindow mParent,Boolean mIsAcivate)
+        public MyMessageBox(String message,MainWindow mParent,Boolean mIsActivate)
         {
             InitializeComponent();
 
             this.parent = mParent;
-            this.isAcivate = mIsAcivate;
+            this.isActivate = mIsActivate;
 
             // Takes the directory of the running executable, not the process working directory. If
             // the path has no backslash the directory is empty and the launch path becomes "\Magic
             // 3D PPT.exe".
-            string theProcess = Process.GetCurrentProcess().MainModule.FileName;
-            int slashLoc = theProcess.LastIndexOf('\\');
+            string executablePath = Process.GetCurrentProcess().MainModule.FileName;
+            int slashLoc = executablePath.LastIndexOf('\\');
             if (slashLoc == -1)
-                currentWorkingDir = "";
+                executableDir = "";
             else
-                currentWorkingDir = theProcess.Substring(0, slashLoc);
+                executableDir = executablePath.Substring(0, slashLoc);
 
             // The window has no system title bar, so dragging is done by holding the left button
             // anywhere on it.
@@ -42,7 +42,7 @@ namespace PPTLicenseTool
 
             // The main window's loading storyboard is stopped only for activation; cancel leaves
             // it running.
-            if ( mIsAcivate == true)
+            if (mIsActivate)
             {
                 parent.Dispatcher.Invoke(new Action(() =>
                 {
@@ -68,20 +68,20 @@ namespace PPTLicenseTool
         {
             this.Close();
 
-            // Exactly one branch runs. Activation re-enables only canAcivate, while cancel
-            // re-enables both canCancel and canAcivate before restoring the main window.
-            if (isAcivate)
+            // Exactly one branch runs. Activation re-enables only canActivate, while cancel
+            // re-enables both canCancel and canActivate before restoring the main window.
+            if (isActivate)
             {
-                parent.canAcivate = true;
+                parent.canActivate = true;
                 parent.Dispatcher.Invoke(new Action(() =>
                        {
                            parent.ActivateChangeToOriginal();
                        }));
             }
-            if (!isAcivate)
+            if (!isActivate)
             {
                 parent.canCancel = true;
-                parent.canAcivate = true;
+                parent.canActivate = true;
                 parent.Dispatcher.Invoke(new Action(() =>
                        {
                            parent.CancelChangeToOriginal();
@@ -95,21 +95,21 @@ namespace PPTLicenseTool
             // succeeds, so only the first successful confirm launches the executable; a failed
             // start leaves the flag set and a later confirm retries.
             if (PQUtility.isStartCrystalPPT3D)
-                Start3DPPT(currentWorkingDir + "\\Magic 3D PPT.exe");
+                Start3DPPT(executableDir + "\\Magic 3D PPT.exe");
 
             this.Close();
-            if (isAcivate)
+            if (isActivate)
             {
-                parent.canAcivate = true;
+                parent.canActivate = true;
                 parent.Dispatcher.Invoke(new Action(() =>
                 {
                     parent.ActivateChangeToOriginal();
                 }));
             }
-            if (!isAcivate)
+            if (!isActivate)
             {
                 parent.canCancel = true;
-                parent.canAcivate = true;
+                parent.canActivate = true;
                 parent.Dispatcher.Invoke(new Action(() =>
                 {
                     parent.CancelChangeToOriginal();
@@ -124,12 +124,11 @@ namespace PPTLicenseTool
             // still closes and the main window is still reset.
             try
             {
-                ProcessStartInfo proc;
-                proc = new ProcessStartInfo();
+                ProcessStartInfo proc = new ProcessStartInfo();
                 proc.FileName = fileName;
-                proc.Arguments = String.Format("-single-instance -popupwindow");
+                proc.Arguments = "-single-instance -popupwindow";
                 Process.Start(proc);
-                PPTLicenseTool.PQUtility.isStartCrystalPPT3D = false;
+                PQUtility.isStartCrystalPPT3D = false;
             }
             catch (Exception ex)
             {

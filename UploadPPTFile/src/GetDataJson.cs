@@ -60,7 +60,7 @@ public class GetDataJson
         byte[] rawDataDir = wc_dir.DownloadData("http://" + mHost + ":21666/rppt_n/webservice/get_all_entrys.php");
         // Decodes with the machine's default code page, not UTF-8, so titles come out right only
         // when the server's encoding matches it.
-        jsonContentDir = System.Text.Encoding.Default.GetString(rawDataDir);
+        jsonContentDir = Encoding.Default.GetString(rawDataDir);
 
         UidOfUser = new List<int>();
 
@@ -109,9 +109,9 @@ public class GetDataJson
                 for (int i = 0; i < jsonArrDir.Count; i++)
                 {
                     int bid = int.Parse(jsonArrDir[i]["b_id"].ToString());
-                    BidAndFileName pidAndHash = new BidAndFileName(bid, jsonArrDir[i]["file_title"].ToString());
-                    lstBidAndName.Add(pidAndHash);
-                    dirTitleString.Add(pidAndHash.fileName);
+                    BidAndFileName bidAndName = new BidAndFileName(bid, jsonArrDir[i]["file_title"].ToString());
+                    lstBidAndName.Add(bidAndName);
+                    dirTitleString.Add(bidAndName.fileName);
                 }
             }
         }
@@ -124,7 +124,7 @@ public class GetDataJson
     {
         WebClient wc_pid_hash = new WebClient();
         byte[] rawData = wc_pid_hash.DownloadData("http://" + hostAddress + ":21666/rppt_n/webservice/get_pids.php?of_id=" + of_id);
-        string jsonContent = System.Text.Encoding.Default.GetString(rawData);
+        string jsonContent = Encoding.Default.GetString(rawData);
         PidAndHash.Clear();
         JObject myObject = (JObject)JsonConvert.DeserializeObject(jsonContent);
         if (myObject != null)

@@ -12,7 +12,7 @@ namespace UploadPPTFile
         public const int SHOW_FILE = 1;
         public const int REMOVE_FILE = 2;
         public static string sendFilePath = "";
-        public static int opeMode = 2;
+        public static int opeMode = REMOVE_FILE;
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {

@@ -163,7 +163,7 @@ namespace UploadPPTFile
         }
 
         // 判断上传文件类型
-        private bool InvalidFile(string fileNamePath)
+        private bool IsValidFile(string fileNamePath)
         {
             // Returns false with no message when there is no dot; the extension check ignores
             // case, so "PPTX" passes.
@@ -183,7 +183,7 @@ namespace UploadPPTFile
 
         private void UploadFile(string fileNamePath)
         {
-            if (!InvalidFile(fileNamePath))
+            if (!IsValidFile(fileNamePath))
             {
                 this.Close();
                 return;
@@ -200,7 +200,7 @@ namespace UploadPPTFile
                 showFilePath = fileNamePath;
             }
             // 设置路径文本
-            this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,new Action(delegate {  
+            this.Dispatcher.Invoke(DispatcherPriority.Normal,new Action(delegate {  
                 this.tbCurrentFile.Text = showFilePath;
                 this.tbCurrentFile.Foreground = Brushes.White;  
             }));
@@ -271,7 +271,7 @@ namespace UploadPPTFile
                 int uid = 0;
                 if (strRet[1] != "")
                     uid = int.Parse(strRet[1]);
-                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
                 {
                     this.tbUploadPercent.Text = string.Format("{0}%", percent);
                     this.tbUploadPercent.Foreground = Brushes.White;
@@ -364,8 +364,7 @@ namespace UploadPPTFile
         // 开始动画
         private void StartAnimationProcess()
         {
-            Storyboard sb;
-            sb = (this.Resources["dotAn"]) as Storyboard;
+            Storyboard sb = (this.Resources["dotAn"]) as Storyboard;
             // Both storyboards loop until StopAnimationProcess stops them.
             sb.RepeatBehavior = RepeatBehavior.Forever;
             sb.Begin();
@@ -377,8 +376,7 @@ namespace UploadPPTFile
         // 停止动画
         private void StopAnimationProcess()
         {
-            Storyboard sb;
-            sb = (this.Resources["dotAn"]) as Storyboard;
+            Storyboard sb = (this.Resources["dotAn"]) as Storyboard;
             sb.Stop();
             sb = (this.Resources["arrowAn"]) as Storyboard;
             sb.Stop();
@@ -388,9 +386,9 @@ namespace UploadPPTFile
             // mode, so in show mode this text stays hidden.
             loading.Text = "Converted to 3D Complete!";
             loading.Foreground = Brushes.White;
-            arrowAnimation.Visibility = System.Windows.Visibility.Hidden;
-            dotAnimationUpload.Visibility = System.Windows.Visibility.Hidden;
-            dotAnimationConvert.Visibility = System.Windows.Visibility.Hidden;
+            arrowAnimation.Visibility = Visibility.Hidden;
+            dotAnimationUpload.Visibility = Visibility.Hidden;
+            dotAnimationConvert.Visibility = Visibility.Hidden;
         }
 
         private void MouseDown_Close(object sender, MouseButtonEventArgs e)
@@ -431,22 +429,22 @@ namespace UploadPPTFile
                 // First packet is 12 bytes: a 4-byte header value, the 4-byte length 12, then the
                 // 4-byte uid, all in BitConverter's byte order (little-endian on x86).
                 int pLen = 12;
-                byte[] ciph = new byte[pLen];
-                byte[] hdr = System.BitConverter.GetBytes(1347551234);
-                for (int l = 0; l < 4; ciph[l] = hdr[l], l++) ;
-                hdr = System.BitConverter.GetBytes(pLen);
-                for (int l = 0; l < 4; ciph[l + 4] = hdr[l], l++) ;
-                hdr = System.BitConverter.GetBytes(uid);
-                for (int l = 0; l < 4; ciph[l + 8] = hdr[l], l++) ;
-                clientSock.Send(ciph);
+                byte[] packet = new byte[pLen];
+                byte[] hdr = BitConverter.GetBytes(1347551234);
+                for (int l = 0; l < 4; packet[l] = hdr[l], l++) ;
+                hdr = BitConverter.GetBytes(pLen);
+                for (int l = 0; l < 4; packet[l + 4] = hdr[l], l++) ;
+                hdr = BitConverter.GetBytes(uid);
+                for (int l = 0; l < 4; packet[l + 8] = hdr[l], l++) ;
+                clientSock.Send(packet);
 
                 // 第二个包
                 pLen = 8;
-                hdr = System.BitConverter.GetBytes(1347551235);
-                for (int l = 0; l < 4; ciph[l] = hdr[l], l++) ;
-                hdr = System.BitConverter.GetBytes(pLen);
-                for (int l = 0; l < 4; ciph[l + 4] = hdr[l], l++) ;
-                clientSock.Send(ciph, pLen, SocketFlags.None);
+                hdr = BitConverter.GetBytes(1347551235);
+                for (int l = 0; l < 4; packet[l] = hdr[l], l++) ;
+                hdr = BitConverter.GetBytes(pLen);
+                for (int l = 0; l < 4; packet[l + 4] = hdr[l], l++) ;
+                clientSock.Send(packet, pLen, SocketFlags.None);
             }
             catch (Exception ex)
             {

@@ -16,7 +16,7 @@ namespace UploadPPTFile
         public MyMsgBox_Fail(string msg)
         {
             InitializeComponent();
-            this.MouseMove += new System.Windows.Input.MouseEventHandler(Window_MouseMove);
+            this.MouseMove += new MouseEventHandler(Window_MouseMove);
             tbErroMsg.Text = msg;
         }
 

@@ -11,7 +11,7 @@ namespace UploadPPTFile
         public MyMsgBox_Success()
         {
             InitializeComponent();
-            this.MouseMove += new System.Windows.Input.MouseEventHandler(Window_MouseMove);
+            this.MouseMove += new MouseEventHandler(Window_MouseMove);
         }
 
         /// <summary>

@@ -90,11 +90,10 @@ namespace UploadPPTFile
             GetDataJson.connectToServer(MainWindow.hostIpAddress, "common", "");
             GetDataJson.getDirTitleString();
 
-            ServerFileData fileData;
-            foreach (BidAndFileName fileName in GetDataJson.lstBidAndName)
+            foreach (BidAndFileName bidAndName in GetDataJson.lstBidAndName)
             {
-                fileData = new ServerFileData(false, fileName.fileName);
-                fileData.bid = fileName.bid;
+                ServerFileData fileData = new ServerFileData(false, bidAndName.fileName);
+                fileData.bid = bidAndName.bid;
                 lstServerFileData.Add(fileData);
                 lstServerFileDataBak.Add(fileData);
             }

@@ -32,15 +32,15 @@ public class NativeScreenGestures : FingerGestures
         if (fingerIndex < 0 || fingerIndex > MaxFingers)
             return (MaxFingers - 1);
 
-        int __activeNum = 0;
+        int activeCount = 0;
         for (int i = 0; i < fingerIndex; i++)
         {
             if (!m_filteredFingerIDs.Contains(i))
             {
-                __activeNum++;
+                activeCount++;
             }
         }
-        return __activeNum;
+        return activeCount;
     }
 
     public override void UpdateFilteredFingerIndex(HashSet<int> filteredFingerIndexes)
@@ -80,9 +80,9 @@ public class NativeScreenGestures : FingerGestures
     {
         // ClearFinger only queues pen removals, so IsPen stays true for an ended finger until this
         // runs.
-        foreach (var __id in m_penFingerRemoveIDs)
+        foreach (var penIndex in m_penFingerRemoveIDs)
         {
-            m_penFingerIDs.Remove(__id);
+            m_penFingerIDs.Remove(penIndex);
         }
         m_penFingerRemoveIDs.Clear();
     }
@@ -107,9 +107,9 @@ public class NativeScreenGestures : FingerGestures
     {
         if (HasValidTouch(finger))
         {
-            Touch __touch = GetTouch(finger);
-            UpdateHistoryPath(finger.Index, __touch.position);
-            switch (__touch.phase)
+            Touch touch = GetTouch(finger);
+            UpdateHistoryPath(finger.Index, touch.position);
+            switch (touch.phase)
             {
                 case TouchPhase.Began:
                     m_beganFingerIDs.Add(finger.Index);
@@ -196,9 +196,9 @@ public class NativeScreenGestures : FingerGestures
         // A new queue holds the first position twice, because it is enqueued again below.
         if (!m_historyPath.ContainsKey(fingerIndex))
         {
-            Queue<Vector2> __queue = new Queue<Vector2>(MAX_HISTORY_PATH_POINT_COUNT);
-            __queue.Enqueue(pos);
-            m_historyPath.Add(fingerIndex, __queue);
+            Queue<Vector2> queue = new Queue<Vector2>(MAX_HISTORY_PATH_POINT_COUNT);
+            queue.Enqueue(pos);
+            m_historyPath.Add(fingerIndex, queue);
         }
 
         // The oldest point is dropped first, so a queue never holds more than 20.

@@ -30,10 +30,9 @@ public class TCUtility
     public static Texture2D LoadTextureFromRGBFileEx3(byte[] buffer,out float ratio)
     {
         ratio = 1;
-        var buf = buffer;
-        var width = BitConverter.ToInt32(buf, 4);
-        var height = BitConverter.ToInt32(buf, 8);
-        ratio = (float)width / (float)height;
+        var width = BitConverter.ToInt32(buffer, 4);
+        var height = BitConverter.ToInt32(buffer, 8);
+        ratio = (float)width / height;
         var count = width * height;
         if (colors.Length != count || !pinnedArray.IsAllocated)
         {
@@ -44,7 +43,7 @@ public class TCUtility
             colorPtr = pinnedArray.AddrOfPinnedObject();
         }
         // Color32 is four bytes, so the raw bytes land in R, G, B, A order.
-        Marshal.Copy(buf, 12, colorPtr, count * 4);
+        Marshal.Copy(buffer, 12, colorPtr, count * 4);
         var t = new Texture2D(width, height, TextureFormat.RGBA32, true);
         t.SetPixels32(colors);
 
@@ -61,35 +60,34 @@ public class TCUtility
     /// </summary>
     public static Texture2D LoadTextureFromRGBFileEx(byte[] buffer, out float ratio)
     {
-        ratio = (float)1;
-        var buf = buffer;
-        var count1 = BitConverter.ToInt32(buf, 0);
+        ratio = 1;
+        var header = BitConverter.ToInt32(buffer, 0);
         var isMatch = 0;
 
 
-        if (count1 == 1)
+        if (header == 1)
             isMatch = 1;
         if (isMatch != 1)
             return null;
         // The payload size picks the side length, and only the first width*width pixels are read.
         var width = 0;
         //total 4096x4096x4
-        if (buf.Length - 8 == 4096 * 4096 * 4)
+        if (buffer.Length - 8 == 4096 * 4096 * 4)
             width = 2048;
-        else if (buf.Length - 8 == 2048 * 2048 * 4)
+        else if (buffer.Length - 8 == 2048 * 2048 * 4)
             width = 1024;
-        else if (buf.Length - 8 == 1024 * 1024 * 4)
+        else if (buffer.Length - 8 == 1024 * 1024 * 4)
             width = 512;
         if (width == 0)
             return null;
 
-        ratio = BitConverter.ToInt32(buf, 4) / (float)1000;
+        ratio = BitConverter.ToInt32(buffer, 4) / 1000f;
         var start = 8;
         var colors = new Color32[width * width];
         for (var i = 0; i < width * width; i++)
         {
             // The bytes are stored blue, green, red, alpha.
-            colors[i] = new Color32(buf[start + 2], buf[start + 1], buf[start + 0], buf[start + 3]);
+            colors[i] = new Color32(buffer[start + 2], buffer[start + 1], buffer[start + 0], buffer[start + 3]);
             start += 4;
         }
         var t = new Texture2D(width, width, TextureFormat.ARGB32, true);

@@ -5,9 +5,9 @@ public class TestTheCode : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        var a = new USBDeviceMonitor();
-        a.StartMonitor();
+        var monitor = new USBDeviceMonitor();
+        monitor.StartMonitor();
         // Kept in CommonVariables so other code can reach the running monitor.
-        CommonVariables.usbDeviceMonitor = a;
+        CommonVariables.usbDeviceMonitor = monitor;
     }
 }

@@ -477,8 +477,8 @@ public class RemoteControlActions : MonoBehaviour
     {
         // Index 1 holds the number of the middle picture of the near ring, and its angle is the
         // reference for wrapping.
-        int i = CommonVariables.picNumOnNearPlane[1];           //读取环中中间图片的编号
-        float baseAngle = (i - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI);     //中间图片对应的旋转角度
+        int middlePicture = CommonVariables.picNumOnNearPlane[1];           //读取环中中间图片的编号
+        float baseAngle = (middlePicture - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI);     //中间图片对应的旋转角度
 
         //把当前被遥控器转动的物体的旋转角度换算到基准角度附近
         float currentAngle = rotatedObject.transform.rotation.eulerAngles.y;
@@ -513,8 +513,8 @@ public class RemoteControlActions : MonoBehaviour
     //遥控器跳转到环形的第一张图片
     void RotatedToBegin()
     {
-        int i = CommonVariables.picNumOnNearPlane[1];           //读取环中中间图片的编号
-        float baseAngle = (i - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI);     //中间图片对应的旋转角度
+        int middlePicture = CommonVariables.picNumOnNearPlane[1];           //读取环中中间图片的编号
+        float baseAngle = (middlePicture - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI);     //中间图片对应的旋转角度
 
         //把当前被遥控器转动的物体的旋转角度换算到基准角度附近
         float currentAngle = rotatedObject.transform.rotation.eulerAngles.y;

@@ -421,22 +421,22 @@ public class ShowingPlaneTouch : MonoBehaviour
         // Angle in degrees of the picture shown at the ribbon's middle near slot, using
         // averageAngleNear in radians per picture.
         float mMidOutAngle = (nearMidPic - 1) * CommonVariables.averageAngleNear* 360 / (2 * Mathf.PI);
-        float gameAngle = rotatedObject.transform.rotation.eulerAngles.y;
+        float currentAngle = rotatedObject.transform.rotation.eulerAngles.y;
         // Brings the ribbon's current yaw into the 360° window centred on that middle angle, so
         // the turn below is the short way and not a full lap; eulerAngles only returns 0 to 360.
-        if (gameAngle > mMidOutAngle + 180)
+        if (currentAngle > mMidOutAngle + 180)
         {
-            gameAngle = gameAngle - 360;
+            currentAngle = currentAngle - 360;
         }
-        while ((gameAngle + 180) < mMidOutAngle)
+        while ((currentAngle + 180) < mMidOutAngle)
         {
-            gameAngle = gameAngle + 360;
+            currentAngle = currentAngle + 360;
         }
 
         // The turn needed so that the tapped picture's slot, counted from picture 1, faces the
         // front; for example picture 4 at 0.2 rad per picture targets about 34.4°, and from a yaw
         // of 10° the turn is about 24.4°.
-        float mAngle = (texturenum - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI) - gameAngle;
+        float mAngle = (texturenum - 1) * CommonVariables.averageAngleNear * 360 / (2 * Mathf.PI) - currentAngle;
         if (mAngle > 0)
         {
             mRotateTouch.RotateDirection = true;

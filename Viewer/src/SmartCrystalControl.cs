@@ -13,7 +13,7 @@ public class SmartCrystalControl : MonoBehaviour {
 	private int randomColor;
 	private Color[] mColorArray;
 	private int counter = 30;
-	private bool tmpFlag = true;
+	private bool isScaleFromScreenPending = true;
 	private bool isLongPressCrystal;
 	private int SelectedButton;
 	
@@ -31,7 +31,7 @@ public class SmartCrystalControl : MonoBehaviour {
 		mBigPoint = transform.GetComponent<DealWithBigPoint>();
 		mInitialScene = transform.GetComponent<InitialScene>();
 		mSmartCrystalGlow = GameObject.Find("Glow");
-		mParticleSystem = (ParticleSystem)mSmartCrystalGlow.GetComponent<ParticleSystem>();
+		mParticleSystem = mSmartCrystalGlow.GetComponent<ParticleSystem>();
 		mChangeModel = transform.GetComponent<ChangeModel>();
 		mColorArray = new Color[6];
 		mColorArray[0] = Color.blue;
@@ -67,8 +67,8 @@ public class SmartCrystalControl : MonoBehaviour {
 			// Runs once, on the first frame the physical width is known (non-zero), and replaces
 			// the fixed scale from Start. For a width of 121 the scale is 66/11 = 6 and the glow
 			// size is 3.6.
-			if(mBigPoint.PhysicalScreenWidth != 0 && tmpFlag) {
-				tmpFlag = false;
+			if(mBigPoint.PhysicalScreenWidth != 0 && isScaleFromScreenPending) {
+				isScaleFromScreenPending = false;
 				float tmpScale = 66/(float)Math.Sqrt(mBigPoint.PhysicalScreenWidth);
 				GameObject.Find("GUI_Circle_Menu").transform.localScale = new Vector3(tmpScale, tmpScale, 1);
 				mParticleSystem.startSize = 3*tmpScale/5;
@@ -93,7 +93,7 @@ public class SmartCrystalControl : MonoBehaviour {
 			// Reads the single character at index 14, the digit after the "Circle_Button_" prefix
 			// (14 characters), so "Circle_Button_3_mesh" gives 3. Names with more than one digit
 			// there, or no digit, break this.
-			int selectedInt = System.Convert.ToInt32(hitedGameObjName.Substring(14,1));
+			int selectedInt = Convert.ToInt32(hitedGameObjName.Substring(14,1));
 			// SelectedButton of 0 means no button has been highlighted yet, so there is no
 			// previous button to reset to black.
 			if(selectedInt != SelectedButton && SelectedButton != 0) {
@@ -112,7 +112,7 @@ public class SmartCrystalControl : MonoBehaviour {
 					// no longer referenced when UnloadUnusedAssets runs.
 					DestroyImmediate(GameObject.Find("Showed_Model"));
 		   		   	Resources.UnloadUnusedAssets();
-		   		   	System.GC.Collect();
+		   		   	GC.Collect();
 					StartCoroutine(mChangeModel.LoadMainGameObject("Model_1.assetbundle"));
 					CommonVariables.modelNumber = 1;
 				}
@@ -139,7 +139,7 @@ public class SmartCrystalControl : MonoBehaviour {
 					}
 					DestroyImmediate(GameObject.Find("Showed_Model"));
 		   		   	Resources.UnloadUnusedAssets();
-		   		   	System.GC.Collect();
+		   		   	GC.Collect();
 					StartCoroutine(mChangeModel.LoadMainGameObject("Model_2.assetbundle"));
 					CommonVariables.modelNumber = 2;
 				}else {
@@ -165,7 +165,7 @@ public class SmartCrystalControl : MonoBehaviour {
 					}
 					DestroyImmediate(GameObject.Find("Showed_Model"));
 		   		   	Resources.UnloadUnusedAssets();
-		   		   	System.GC.Collect();
+		   		   	GC.Collect();
 					StartCoroutine(mChangeModel.LoadMainGameObject("Model_3.assetbundle"));
 					CommonVariables.modelNumber = 3;
 				}else {
@@ -188,7 +188,7 @@ public class SmartCrystalControl : MonoBehaviour {
 					CommonVariables.canContinueTap = false;
 					DestroyImmediate(GameObject.Find("Showed_Model"));
 		   		   	Resources.UnloadUnusedAssets();
-		   		   	System.GC.Collect();
+		   		   	GC.Collect();
 					StartCoroutine(mChangeModel.LoadMainGameObject("Model_4.assetbundle"));
 					CommonVariables.modelNumber = 4;
 				}else {
@@ -282,8 +282,7 @@ public class SmartCrystalControl : MonoBehaviour {
 	
 	public void ModelToPPTState(int type) {
 		CommonVariables.canTransmitTouch = false;
-		CameraFadeOut mCameraFadeOut;
-		mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
+		CameraFadeOut mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
 		// Alpha 0 with Type false is the reverse of the fade set up in EmptyToModelState and
 		// PPTToModelState_1, which use alpha 1 with Type true.
 		mCameraFadeOut.Alpha = 0.0f;
@@ -315,12 +314,11 @@ public class SmartCrystalControl : MonoBehaviour {
 			Debug.Log("remove old model");
 			DestroyImmediate(mOldModel);
 			Resources.UnloadUnusedAssets();
-		   	System.GC.Collect();
+		   	GC.Collect();
 		}else {
 			Debug.Log("model is empty");
 		}
-		CameraFadeOut mCameraFadeOut;
-		mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
+		CameraFadeOut mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
 		mCameraFadeOut.Alpha = 1.0f;
 		mCameraFadeOut.IsFade = true;
 		mCameraFadeOut.Type = true;
@@ -355,7 +353,7 @@ public class SmartCrystalControl : MonoBehaviour {
 			mInitialScene.Button_Clear.SetActive(true);
 			DestroyImmediate(GameObject.Find("Showed_Model"));
 		    Resources.UnloadUnusedAssets();
-		    System.GC.Collect();
+		    GC.Collect();
 		    StartCoroutine(mChangeModel.LoadMainGameObject("USBModelFile"));
 			CommonVariables.modelNumber = 0;
 			CommonVariables.isUSBModelFile = false;
@@ -372,7 +370,7 @@ public class SmartCrystalControl : MonoBehaviour {
 			Debug.Log("remove old model");
 			DestroyImmediate(GameObject.Find("Showed_Model"));
 			Resources.UnloadUnusedAssets();
-		   	System.GC.Collect();
+		   	GC.Collect();
 		}
 		// Saved before the status changes so ModelToPPTState can restore it later.
 		CommonVariables.SavePPTStatus = CommonVariables.PPTStatus;
@@ -396,8 +394,7 @@ public class SmartCrystalControl : MonoBehaviour {
 	void PPTToModelState_1(int type) {
 		CommonVariables.PPTStatus = showStatus.modelState;
 		mInitialScene.Model_Group.SetActive(true);
-		CameraFadeOut mCameraFadeOut;
-		mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
+		CameraFadeOut mCameraFadeOut = GameObject.Find("Model_Display_Camera").GetComponent<CameraFadeOut>();
 		mCameraFadeOut.Alpha = 1.0f;
 		mCameraFadeOut.IsFade = true;
 		mCameraFadeOut.Type = true;
@@ -411,7 +408,7 @@ public class SmartCrystalControl : MonoBehaviour {
 			if(GameObject.Find("Showed_Model") != null) {
 				DestroyImmediate(GameObject.Find("Showed_Model"));
 				Resources.UnloadUnusedAssets();
-		   	 	System.GC.Collect();
+		   	 	GC.Collect();
 			}
 			StartCoroutine(mChangeModel.LoadMainGameObject("USBModelFile"));
 			CommonVariables.modelNumber = 0;
@@ -424,7 +421,7 @@ public class SmartCrystalControl : MonoBehaviour {
 				if(GameObject.Find("Showed_Model") != null) {
 					DestroyImmediate(GameObject.Find("Showed_Model"));
 					Resources.UnloadUnusedAssets();
-		   		   	System.GC.Collect();
+		   		   	GC.Collect();
 				}
 				StartCoroutine(mChangeModel.LoadMainGameObject("Model_1.assetbundle"));
 				CommonVariables.modelNumber = 1;
@@ -451,7 +448,7 @@ public class SmartCrystalControl : MonoBehaviour {
 	public void OnModelCameraDim() {
 		DestroyImmediate(GameObject.Find("Showed_Model"));
     	Resources.UnloadUnusedAssets();
-    	System.GC.Collect();
+    	GC.Collect();
 		if(isLongPressCrystal) {
 			isLongPressCrystal = false;
 			GameObject.Find("Circle_Mesh").animation["Circle_Menu_Start"].time = GameObject.Find("Circle_Mesh").animation["Circle_Menu_Start"].length;

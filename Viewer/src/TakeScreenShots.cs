@@ -20,11 +20,11 @@ public class TakeScreenShots : MonoBehaviour {
     }
 	public static string ScreenShotName()
     {
-        var fmt = string.Format("{0}/{1}", System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "Magic 3D PPT screen shot");
-        if (!System.IO.Directory.Exists(fmt))
-            System.IO.Directory.CreateDirectory(fmt);
+        var folder = string.Format("{0}/{1}", System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "Magic 3D PPT screen shot");
+        if (!Directory.Exists(folder))
+            Directory.CreateDirectory(folder);
         // Names go down to the second, so two shots within one second overwrite each other.
-        return string.Format("{0}/screen_{1}.png", fmt, System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss"));
+        return string.Format("{0}/screen_{1}.png", folder, System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss"));
     }
 
     GameObject mPaint;
@@ -37,7 +37,7 @@ public class TakeScreenShots : MonoBehaviour {
 	/// capture.
 	/// </summary>
 	void LateUpdate () {
-        if (getOutGUI == true)
+        if (getOutGUI)
         {
             getOutGUI = false;
             mPaint.SetActive(true);
@@ -69,17 +69,17 @@ public class TakeScreenShots : MonoBehaviour {
     {
         // ReadPixels must wait until the frame with hidden menus has finished rendering.
         yield return new WaitForEndOfFrame();
-        int width = Mathf.FloorToInt(getDoundary("right") - getDoundary("left"));
-        int height = Mathf.FloorToInt(getDoundary("top") - getDoundary("bottom"));
+        int width = Mathf.FloorToInt(getBoundary("right") - getBoundary("left"));
+        int height = Mathf.FloorToInt(getBoundary("top") - getBoundary("bottom"));
  
         Texture2D t = new Texture2D(width, height);
         // Screen space starts at the bottom left, so left and bottom give the origin. Each
         // boundary is searched again here.
-        t.ReadPixels(new Rect(getDoundary("left"), getDoundary("bottom"), width, height), 0, 0, false);
+        t.ReadPixels(new Rect(getBoundary("left"), getBoundary("bottom"), width, height), 0, 0, false);
         t.Apply();
-        byte[] byt = t.EncodeToPNG();
+        byte[] bytes = t.EncodeToPNG();
         string filename = ScreenShotName();
-        System.IO.File.WriteAllBytes(filename, byt);
+        File.WriteAllBytes(filename, bytes);
         Destroy(t);
     }
 
@@ -87,46 +87,46 @@ public class TakeScreenShots : MonoBehaviour {
     /// Binary search from the screen centre toward one edge for where the plane stops being hit,
     /// assuming the centre hits it. It stops within 4 pixels, and unknown names return 0.
     /// </summary>
-    private float getDoundary(string boundary)
+    private float getBoundary(string boundary)
     {
-        Vector2 rightHalf = new Vector2(Screen.width / 2, Screen.height / 2);
-        Vector2 leftHalf = new Vector2();
+        Vector2 insidePoint = new Vector2(Screen.width / 2, Screen.height / 2);
+        Vector2 outsidePoint = new Vector2();
         Vector2 mid = new Vector2();
         if (boundary == "bottom")
         {
-            leftHalf = new Vector2(Screen.width / 2, 0);
+            outsidePoint = new Vector2(Screen.width / 2, 0);
         }
         else if (boundary == "top")
         {
-            leftHalf = new Vector2(Screen.width / 2, Screen.height);
+            outsidePoint = new Vector2(Screen.width / 2, Screen.height);
         }
         else if (boundary == "left")
         {
-            leftHalf = new Vector2(0, Screen.height / 2);
+            outsidePoint = new Vector2(0, Screen.height / 2);
         }
         else if (boundary == "right")
         {
-            leftHalf = new Vector2(Screen.width, Screen.height / 2);
+            outsidePoint = new Vector2(Screen.width, Screen.height / 2);
         }
-        if (PQUtility.IsHitedPlane(leftHalf, mShowTouch.AnimGameObject, "Main Camera_for_Flyout plane", "Plane_Anim"))
+        if (PQUtility.IsHitedPlane(outsidePoint, mShowTouch.AnimGameObject, "Main Camera_for_Flyout plane", "Plane_Anim"))
         {
             if (boundary == "bottom" || boundary == "top")
-                return leftHalf.y;
+                return outsidePoint.y;
             else if (boundary == "left" || boundary == "right")
-                return leftHalf.x;
+                return outsidePoint.x;
         }
-        mid = (rightHalf + leftHalf) / 2;
-        while ((rightHalf - leftHalf).magnitude > 4)
+        mid = (insidePoint + outsidePoint) / 2;
+        while ((insidePoint - outsidePoint).magnitude > 4)
         {
             if (PQUtility.IsHitedPlane(mid, mShowTouch.AnimGameObject, "Main Camera_for_Flyout plane", "Plane_Anim"))
             {
-                rightHalf = mid;
+                insidePoint = mid;
             }
             else
             {
-                leftHalf = mid;
+                outsidePoint = mid;
             }
-            mid = (rightHalf + leftHalf) / 2;
+            mid = (insidePoint + outsidePoint) / 2;
         }
         if (boundary == "bottom" || boundary == "top")
             return mid.y;

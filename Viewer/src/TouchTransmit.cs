@@ -176,14 +176,14 @@ public class TouchTransmit : MonoBehaviour {
 				// segment.
 				if (tmpHistoryPath.Count > 0)
 				{
-					Vector2 topPath = tmpHistoryPath.Peek();
-					if (PQUtility.IsHitedPlane(topPath, mShowTouch.AnimGameObject, "Main Camera_for_Flyout plane", "Plane_Anim"))
+					Vector2 firstPoint = tmpHistoryPath.Peek();
+					if (PQUtility.IsHitedPlane(firstPoint, mShowTouch.AnimGameObject, "Main Camera_for_Flyout plane", "Plane_Anim"))
 					{
-						foreach (Vector2 acPath in tmpHistoryPath)
+						foreach (Vector2 pathPoint in tmpHistoryPath)
 						{
 							// Screen points become world points at depth 15 in front of the bottom
 							// UI camera.
-							Vector3 worldPoint = GameObject.Find("bottom ui Camera").camera.ScreenToWorldPoint(new Vector3(acPath.x, acPath.y, 15));
+							Vector3 worldPoint = GameObject.Find("bottom ui Camera").camera.ScreenToWorldPoint(new Vector3(pathPoint.x, pathPoint.y, 15));
 							mControlComment.getCurrentComponent(fingerIndex).points.Add(worldPoint);
 						}
 					}

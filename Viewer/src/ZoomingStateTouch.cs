@@ -106,7 +106,7 @@ public class ZoomingStateTouch : MonoBehaviour{
 	public void InitToZoomState(Vector2 fingerPos1, Vector2 fingerPos2)
 	{
 		isPinch = true;
-		if(CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+		if(CommonVariables.isComment && CommonVariables.isPenComment)
 		{
 			CommonVariables.isComment = false;
 			mControlComment.StopPaint();
@@ -184,7 +184,7 @@ public class ZoomingStateTouch : MonoBehaviour{
 		
 	public void PinchMoveing(Vector2 fingerPos, Vector2 delta)
 	    {
-		  if(CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+		  if(CommonVariables.isComment && CommonVariables.isPenComment)
 		  {
 			CommonVariables.isComment = false;
 			mControlComment.StopPaint();
@@ -231,7 +231,7 @@ public class ZoomingStateTouch : MonoBehaviour{
 		  moveBoundX = 100.0f;
 		  moveBoundY = 700.0f;}
 		
-		if(CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+		if(CommonVariables.isComment && CommonVariables.isPenComment)
 		{
 			CommonVariables.isComment = false;
 			mControlComment.StopPaint();
@@ -256,17 +256,17 @@ public class ZoomingStateTouch : MonoBehaviour{
 	/// </summary>
 	public void CheckExitZoomState(Vector2 fingerPos)
 		{
-		  if(CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+		  if(CommonVariables.isComment && CommonVariables.isPenComment)
 		  {
 			CommonVariables.isComment = false;
 			mControlComment.StopPaint();
 		  }
 			string hitedGameObjName = PQUtility.FindHitedGameObject(fingerPos,
 				     "Plane_Anim", "Main Camera_for_Flyout plane");
-			string hited = PQUtility.FindHitedGameObject(fingerPos, 
+			string hitedGuiName = PQUtility.FindHitedGameObject(fingerPos, 
 					"GUI", "bottom ui Camera");
 			if(hitedGameObjName != "Plane_Near_Anim"  
-		            && (hited == null ||hited.Contains("Arrow")== false)){
+		            && (hitedGuiName == null ||!hitedGuiName.Contains("Arrow"))){
                ExitToShowState();
 			}
 		}

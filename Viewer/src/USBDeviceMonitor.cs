@@ -47,8 +47,8 @@ public class USBDeviceMonitor{
 	/// </summary>
 	public void StartMonitor(){
 
-		foreach(string drives in System.IO.Directory.GetLogicalDrives())
-			 oldDrives.Add(drives);
+		foreach(string drive in Directory.GetLogicalDrives())
+			 oldDrives.Add(drive);
 		UnityThreadHelper.CreateThread(() =>{
 			CheckDrives();
 		   });
@@ -66,18 +66,18 @@ public class USBDeviceMonitor{
 		         
 		  
 	     newDrives.Clear();
-		 foreach(string drives in System.IO.Directory.GetLogicalDrives())
+		 foreach(string drive in Directory.GetLogicalDrives())
 	     {
-	            newDrives.Add(drives);
-                if(!oldDrives.Contains(drives))
+	            newDrives.Add(drive);
+                if(!oldDrives.Contains(drive))
 	            {
 					CommonVariables.canTransmitTouch = false;
 					CommonVariables.isShowingPlaneUpdate = true;
 				    CommonVariables.isUSBDeviceExist = true;
-				    CommonVariables.USBDriveName = drives;
+				    CommonVariables.USBDriveName = drive;
 					// Files are gathered here, off the main thread and before the dispatch, so the
 					// arrangement is built from the finished list.
-					ListFiles(new DirectoryInfo(drives), 0);
+					ListFiles(new DirectoryInfo(drive), 0);
 			        var task = UnityThreadHelper.Dispatcher.Dispatch(() =>{
 						if(cameraSwitch == null){
 							cameraSwitch = new PQCameraSwitch();
@@ -117,7 +117,7 @@ public class USBDeviceMonitor{
 		 {
 			if(arrangeFileObjects != null && !newDrives.Contains(driveName))
 			{
-					var task22 = UnityThreadHelper.Dispatcher.Dispatch(() =>{
+					var removalTask = UnityThreadHelper.Dispatcher.Dispatch(() =>{
 					    if(CommonVariables.USBDriveName.Equals(driveName)){
 							mInitialScene.Button_Clear.SetActive(true);
 						    CommonVariables.isUSBDeviceExist = false;
@@ -125,17 +125,17 @@ public class USBDeviceMonitor{
 							StopDevice();
 						}
 					   });
-					task22.Wait();
+					removalTask.Wait();
 			}
 		  }
         
 		// This pass's drives become the baseline for the next pass.
 		oldDrives.Clear();
 		 
-		foreach(string drives in newDrives)
-			  oldDrives.Add(drives);
+		foreach(string drive in newDrives)
+			  oldDrives.Add(drive);
 		 
-		System.Threading.Thread.Sleep(100);
+		Thread.Sleep(100);
 		}
   }
 	
@@ -158,8 +158,8 @@ public class USBDeviceMonitor{
    /// </summary>
    public void StartDevice(Vector2 fingerPos)
 	{
-		    string hited = PQUtility.FindHitedGameObject(fingerPos, "GUI", "bottom ui Camera");
-		    if(hited == "usb_button_image" && canTouchButton && !CommonVariables.isChangingFileUSB){
+		    string hitedName = PQUtility.FindHitedGameObject(fingerPos, "GUI", "bottom ui Camera");
+		    if(hitedName == "usb_button_image" && canTouchButton && !CommonVariables.isChangingFileUSB){
 				canTouchButton = false;
 		      if(!CommonVariables.isUSBMenuOut){
 				CommonVariables.canTransmitTouch = false;

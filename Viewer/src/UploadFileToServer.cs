@@ -66,9 +66,9 @@ public class UploadFileToServer{
 			wsPostData.PostData(wr);
 			WebResponse response = wr.GetResponse();
 			Stream st = response.GetResponseStream();
-			StreamReader sr2 = new StreamReader(st);
+			StreamReader reader = new StreamReader(st);
 			// The first line of the reply is the guid that every status query carries.
-			guidUploadFile = sr2.ReadLine();
+			guidUploadFile = reader.ReadLine();
 			response.Close();
 
 			progressBar = new ProgressBar();
@@ -110,7 +110,7 @@ public class UploadFileToServer{
 		if(nums[1]!=string.Empty)
 			uid = int.Parse(nums[1]);
 			
-		progressBar.ProgressValue = (float)progressPercent/100.0f;
+		progressBar.ProgressValue = progressPercent/100.0f;
 		
 		// The timer is stopped before the event is raised, so later ticks stop polling.
 		if(progressPercent >= 100){
@@ -128,10 +128,10 @@ public class UploadFileToServer{
 	public static  string  GetUnicodeString(string sValue)
 	{
 		// 得到本地UNICODE编码格式
-		  Encoding ecode = Encoding.Default;
-		  Encoding ec16 = Encoding.UTF8;
+		  Encoding defaultEncoding = Encoding.Default;
+		  Encoding utf8 = Encoding.UTF8;
 
-		  if ( ecode == ec16 )
+		  if ( defaultEncoding == utf8 )
 		  {
 		    return sValue;
 		  }
@@ -141,9 +141,9 @@ public class UploadFileToServer{
 		    return sValue;
 		  }
 
-		  byte[] tmpByte = ecode.GetBytes(sValue);
+		  byte[] tmpByte = defaultEncoding.GetBytes(sValue);
 
-		  byte[] tmpByteConvert = Encoding.Convert(ecode, ec16, tmpByte);
+		  byte[] tmpByteConvert = Encoding.Convert(defaultEncoding, utf8, tmpByte);
 
 		  char[] asCharsTmp = new char[tmpByteConvert.Length];
 

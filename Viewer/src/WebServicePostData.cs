@@ -21,8 +21,8 @@ public class WebServicePostData
         boundaryString = "----------------------------" + DateTime.Now.Ticks.ToString("x");
         // Each part opens with CRLF, "--", the boundary and CRLF. The final tag adds a trailing
         // "--" to end the body.
-        boundaryTag = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundaryString + "\r\n");
-        finalBoundaryTag = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundaryString + "--\r\n");
+        boundaryTag = Encoding.ASCII.GetBytes("\r\n--" + boundaryString + "\r\n");
+        finalBoundaryTag = Encoding.ASCII.GetBytes("\r\n--" + boundaryString + "--\r\n");
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public class WebServicePostData
         byte[] buffer = GetFinalBuffer();
         // ContentLength is taken from the finished buffer before the request stream is opened.
         wr.ContentLength = buffer.Length;
-        using (System.IO.Stream rs = wr.GetRequestStream())
+        using (Stream rs = wr.GetRequestStream())
         {
             rs.Write(buffer, 0, buffer.Length);
         }
@@ -67,7 +67,7 @@ public class WebServicePostData
 
     void WriteStringToStream(string value)
     {
-		Byte[] stringBuffer = System.Text.Encoding.UTF8.GetBytes(value);
+		Byte[] stringBuffer = Encoding.UTF8.GetBytes(value);
 		
         ms.Write(stringBuffer, 0, stringBuffer.Length);
     }

@@ -82,7 +82,7 @@ namespace RALNOLIO.Multitouch {
         /// count as not moved; a move of 5 on either axis counts as moved.
         /// </summary>
         public static bool HasNotMoved(double x1, double y1, double x2, double y2, double threshold ) {
-            return System.Math.Abs(x1 - x2) < threshold && System.Math.Abs(y1 - y2) < threshold;
+            return Math.Abs(x1 - x2) < threshold && Math.Abs(y1 - y2) < threshold;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace RALNOLIO.Multitouch {
         }
 
         ~BlobInfo() {
-            System.GC.SuppressFinalize(this);
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>

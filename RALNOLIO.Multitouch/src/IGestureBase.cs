@@ -12,7 +12,7 @@ namespace RALNOLIO.Multitouch
 		/// touch manager is a utils class to manage touch points that are captured.
 		/// only touch points that are in list Manager.TouchIDs are valid.
 		/// </summary>
-		RALNOLIO.Multitouch.TouchManager Manager {
+		TouchManager Manager {
 			// Only ids in Manager.TouchIDs are treated as valid touch points.
 			get;
 		}

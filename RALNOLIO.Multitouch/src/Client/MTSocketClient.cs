@@ -38,7 +38,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (ConnectEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<ConnectEventHandler>(ref onConnectEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<ConnectEventHandler>(ref onConnectEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
             remove {
@@ -47,7 +47,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (ConnectEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<ConnectEventHandler>(ref onConnectEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<ConnectEventHandler>(ref onConnectEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
         }
@@ -63,7 +63,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (ConnectErrorEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<ConnectErrorEventHandler>(ref onConnectErrorEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<ConnectErrorEventHandler>(ref onConnectErrorEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
             remove {
@@ -72,7 +72,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (ConnectErrorEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<ConnectErrorEventHandler>(ref onConnectErrorEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<ConnectErrorEventHandler>(ref onConnectErrorEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
         }
@@ -88,7 +88,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (CloseEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<CloseEventHandler>(ref onCloseEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<CloseEventHandler>(ref onCloseEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
             remove {
@@ -97,7 +97,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (CloseEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<CloseEventHandler>(ref onCloseEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<CloseEventHandler>(ref onCloseEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
         }
@@ -113,7 +113,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (DataReceivedEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataReceivedEventHandler>(ref onDataReceivedEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<DataReceivedEventHandler>(ref onDataReceivedEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
             remove {
@@ -122,7 +122,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (DataReceivedEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataReceivedEventHandler>(ref onDataReceivedEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<DataReceivedEventHandler>(ref onDataReceivedEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
         }
@@ -138,7 +138,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (DataSendEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataSendEventHandler>(ref onDataSendEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<DataSendEventHandler>(ref onDataSendEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
             remove {
@@ -147,7 +147,7 @@ namespace RALNOLIO.Multitouch.Client {
                 do {
                     comparand = handler;
                     var newHandler = (DataSendEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DataSendEventHandler>(ref onDataSendEventHandler, newHandler, comparand);
+                    handler = Interlocked.CompareExchange<DataSendEventHandler>(ref onDataSendEventHandler, newHandler, comparand);
                 } while (handler != comparand);
             }
         }
@@ -468,7 +468,7 @@ namespace RALNOLIO.Multitouch.Client {
 
                 SOCKET.Connect(TouchOptions.IP_Address, TouchOptions.Port);
             } catch (Exception e) {
-                System.Console.WriteLine(e.Message);
+                Console.WriteLine(e.Message);
             }
         }
         /// <summary>

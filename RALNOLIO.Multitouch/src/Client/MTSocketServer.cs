@@ -192,7 +192,7 @@ namespace RALNOLIO.Multitouch.Client
 						switch (this.protocolFormat) {
 								case SocketProtocolFormat.Format0x0102:
                         using (StringWriter sw = new StringWriter()) {
-                                XmlTextWriter writer = new System.Xml.XmlTextWriter(sw);
+                                XmlTextWriter writer = new XmlTextWriter(sw);
                                 // No indentation or line breaks, so the message is a single line.
                                 writer.Formatting = Formatting.None;
                                 writer.WriteStartElement("invoke");
@@ -241,7 +241,7 @@ namespace RALNOLIO.Multitouch.Client
 
             using (StringWriter sw = new StringWriter())
             {
-                XmlTextWriter writer = new System.Xml.XmlTextWriter(sw);
+                XmlTextWriter writer = new XmlTextWriter(sw);
                 writer.Formatting = Formatting.None;
                 writer.WriteStartElement("invoke");
                 writer.WriteStartAttribute("name");
@@ -265,7 +265,7 @@ namespace RALNOLIO.Multitouch.Client
 
             using (StringWriter sw = new StringWriter())
             {
-                XmlTextWriter writer = new System.Xml.XmlTextWriter(sw);
+                XmlTextWriter writer = new XmlTextWriter(sw);
                 writer.Formatting = Formatting.None;
                 writer.WriteStartElement("invoke");
                 writer.WriteStartAttribute("name");
@@ -296,7 +296,7 @@ namespace RALNOLIO.Multitouch.Client
 
             using (StringWriter sw = new StringWriter())
             {
-                XmlTextWriter writer = new System.Xml.XmlTextWriter(sw);
+                XmlTextWriter writer = new XmlTextWriter(sw);
                 writer.Formatting = Formatting.None;
                 writer.WriteStartElement("invoke");
                 writer.WriteStartAttribute("name");

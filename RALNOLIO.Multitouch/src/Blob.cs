@@ -16,7 +16,7 @@ namespace RALNOLIO.Multitouch {
 		/// Touch IDs index this array directly, so they must lie in 0..32; the parser drops IDs
 		/// outside that range.
 		/// </summary>
-		internal static BlobInfo[] blobs = new BlobInfo[33];
+		internal static BlobInfo[] blobs = new BlobInfo[TouchOptions.INPUT_COUNT_UPPERLIMIT];
 
         /// <summary>
         /// Update the touch info

@@ -588,7 +588,7 @@ namespace RALNOLIO.Multitouch.Client {
                                 int id = Int32.Parse(vectorList[k++].InnerText);
                                 // IDs outside 0..32 would index past the blob arrays, so those
                                 // touches are skipped.
-                                if (id < 0 || id >= 33)
+                                if (id < 0 || id >= TouchOptions.INPUT_COUNT_UPPERLIMIT)
                                     continue;
 
                                 int[] datas = new int[6];

@@ -99,7 +99,7 @@ namespace RALNOLIO.Multitouch.Client
 
 						
 						if (MouseAction == (int)TouchAction.TouchDown) {
-								MouseAction = 1;
+								MouseAction = (int)TouchAction.TouchMove;
 						}
 						else if (MouseAction == (int)TouchAction.TouchUp) {
 								IsValidTouch = false;

@@ -170,10 +170,10 @@ namespace RALNOLIO.Multitouch.Client
 		/// </summary>
 		public static void InitRawBlobBuffer() {
 			if (rawTouchBlobs == null) {
-				rawTouchBlobs = new RawBlob[33];
+				rawTouchBlobs = new RawBlob[TouchOptions.INPUT_COUNT_UPPERLIMIT];
 			}
 
-			for (int i = 0; i < 33; i++) {
+			for (int i = 0; i < TouchOptions.INPUT_COUNT_UPPERLIMIT; i++) {
 				rawTouchBlobs[i] = new RawBlob();
 				rawTouchBlobs[i].id = i;
 			}

@@ -102,18 +102,18 @@ namespace RALNOLIO.Multitouch.Client
 		public RawBlob() : this(-1, 0, 0, 0, 0, TouchUp, false) {
 		}
 
-		public RawBlob(int id, int x, int y, int w, int h, int a, bool b) {
+		public RawBlob(int id, int x, int y, int w, int h, int action, bool isNew) {
 			this.id = id;
 
 			this.body.x = x;
 			this.body.y = y;
 			this.body.w = w;
 			this.body.h = h;
-			this.body.action = a;
+			this.body.action = action;
 
 			lastAction = TouchUp;
 
-			isNewAction = b;
+			isNewAction = isNew;
 
 			waitingList = new Collection<RawBlobStruct>();
 		}
@@ -122,22 +122,22 @@ namespace RALNOLIO.Multitouch.Client
 		/// <summary>
 		/// Queue raw touch data
 		/// </summary>
-		/// <param name="obj"></param>
-		public void QueueRawTouch(ref RawBlobStruct obj) {
+		/// <param name="rawTouch"></param>
+		public void QueueRawTouch(ref RawBlobStruct rawTouch) {
 
 			//assume always has followd rule: down, move, up.
-			this.lastAction = obj.action;
-			int c = waitingList.Count;
+			this.lastAction = rawTouch.action;
+			int count = waitingList.Count;
 
 			// Consecutive moves collapse to the newest, so a backlog of moves becomes one update;
 			// down and up are never merged.
-			if ((c > 0) && (waitingList[c - 1].action == TouchMove) && (obj.action == TouchMove)) {
+			if ((count > 0) && (waitingList[count - 1].action == TouchMove) && (rawTouch.action == TouchMove)) {
 				// abandon one of the consectutive move objects
-				waitingList[c - 1] = obj;
+				waitingList[count - 1] = rawTouch;
 				return;
 			}
 
-			waitingList.Add(obj);
+			waitingList.Add(rawTouch);
 		}
 		
 		/// <summary>
@@ -148,17 +148,17 @@ namespace RALNOLIO.Multitouch.Client
 			//important. remove from the first item
 			if (waitingList.Count > 0) {
 				// copy first item from the queue to the rawblob
-				RawBlobStruct obj = waitingList[0];
+				RawBlobStruct rawTouch = waitingList[0];
 
-				this.body.x = obj.x;
-				this.body.y = obj.y;
-				this.body.w = obj.w;
-				this.body.h = obj.h;
-				this.body.action = obj.action;
+				this.body.x = rawTouch.x;
+				this.body.y = rawTouch.y;
+				this.body.w = rawTouch.w;
+				this.body.h = rawTouch.h;
+				this.body.action = rawTouch.action;
 
 				waitingList.RemoveAt(0);
 
-				return obj;
+				return rawTouch;
 			}
 
 			return null;
@@ -209,8 +209,7 @@ namespace RALNOLIO.Multitouch.Client
 		/// <param name="lastAction"></param>
 		/// <returns></returns>
 		public static bool CheckInputBlob(int inputx, int inputy, int action, int lastAction) {
-			int la = lastAction;
-			switch (la) {
+			switch (lastAction) {
 				case RawBlob.TouchDown: //because only proced down + move + up later on
 										//when touch down , touch move or touch up is acceptable
 					return action == RawBlob.TouchMove || action == RawBlob.TouchUp;

@@ -30,8 +30,7 @@ namespace RALNOLIO.Multitouch
 								//hit at the first time
 								Blob.touchIDs.Add (id);
 						}
-						Point tempUnityPoint = new Point (xx, yy);
-						HandleE (id, (int)tempUnityPoint.X, (int)tempUnityPoint.Y, width, height, action);
+						HandleTouchEvent (id, xx, yy, width, height, action);
 				}
 
 				internal static void OnResolutionUpdate (int x, int y)
@@ -74,7 +73,7 @@ namespace RALNOLIO.Multitouch
 				/// <summary>
 				/// Any action other than down, move or up is dropped silently.
 				/// </summary>
-				private static void HandleE (int id, int xx, int yy, int width, int height, TouchAction action)
+				private static void HandleTouchEvent (int id, int xx, int yy, int width, int height, TouchAction action)
 				{
 						TouchEventArgs te = new TouchEventArgs (id, xx, yy, width, height);
 						switch (action) {

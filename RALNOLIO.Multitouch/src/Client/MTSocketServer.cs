@@ -70,23 +70,23 @@ namespace RALNOLIO.Multitouch.Client
 				/// </summary>
 				internal bool ParserXml2ServerInfor (XmlDocument xml)
 				{
-						XmlNode temp;
-						XmlNodeList xnl = xml.ChildNodes;
+						XmlNode node;
+						XmlNodeList nodeList = xml.ChildNodes;
 
-						for (int i = 0; i < xnl.Count; i++) {
-								temp = xnl.Item(i);
+						for (int i = 0; i < nodeList.Count; i++) {
+								node = nodeList.Item(i);
 
 								// Only the top-level children of the document are scanned.
-								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "version") {
+								if (node.Attributes != null && node.Attributes ["name"] != null && node.Attributes ["name"].Value == "version") {
 
 										try {
-												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].ChildNodes;
+												XmlNodeList argumentNodes = node.SelectNodes ("arguments") [0].ChildNodes;
 
-												int major = int.Parse(xnl2 [0].InnerText);
-												int minor = int.Parse(xnl2 [1].InnerText);
-												int release = int.Parse(xnl2 [2].InnerText);
-												int build = int.Parse(xnl2 [3].InnerText);
-												string buildDate = xnl2 [4].InnerText;
+												int major = int.Parse(argumentNodes [0].InnerText);
+												int minor = int.Parse(argumentNodes [1].InnerText);
+												int release = int.Parse(argumentNodes [2].InnerText);
+												int build = int.Parse(argumentNodes [3].InnerText);
+												string buildDate = argumentNodes [4].InnerText;
 
 												InitVersion (major, minor, release, build, buildDate);
 										}
@@ -103,30 +103,30 @@ namespace RALNOLIO.Multitouch.Client
 
 				internal bool ParserXml2Resolution (XmlDocument xml, ref int x, ref int y)
 				{
-						XmlNode temp;
-						XmlNodeList xnl = xml.ChildNodes;
-						for (int i = 0; i < xnl.Count; i++) {
-								temp = xnl.Item(i);
+						XmlNode node;
+						XmlNodeList nodeList = xml.ChildNodes;
+						for (int i = 0; i < nodeList.Count; i++) {
+								node = nodeList.Item(i);
 
 								// Arguments are matched by their id attribute, x or y, so their
 								// order does not matter. A missing one leaves the caller's value
 								// unchanged.
-								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "resolution") {
+								if (node.Attributes != null && node.Attributes ["name"] != null && node.Attributes ["name"].Value == "resolution") {
 										try {
-												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].SelectNodes ("object") [0].ChildNodes;
+												XmlNodeList argumentNodes = node.SelectNodes ("arguments") [0].SelectNodes ("object") [0].ChildNodes;
 
 												// Fewer than two arguments is rejected before either
 												// ref value is written.
-												if (xnl2.Count < 2)
+												if (argumentNodes.Count < 2)
 														return false;
 
-												for (int j = 0; j < xnl2.Count; j++) {
-														string property = xnl2[j].Attributes.GetNamedItem("id").Value;
+												for (int j = 0; j < argumentNodes.Count; j++) {
+														string property = argumentNodes[j].Attributes.GetNamedItem("id").Value;
 														if (property == "x") {
-																x = int.Parse(xnl2 [j].InnerText);
+																x = int.Parse(argumentNodes [j].InnerText);
 														}
 														else if (property == "y") {
-																y = int.Parse(xnl2 [j].InnerText);
+																y = int.Parse(argumentNodes [j].InnerText);
 														}
 												}
 												return true;
@@ -143,29 +143,29 @@ namespace RALNOLIO.Multitouch.Client
 
 
 
-				internal bool ParserXml2DeviceInfo (XmlDocument xml, ref int x, ref int y)
+				internal bool ParserXml2DeviceInfo (XmlDocument xml, ref int width, ref int height)
 				{
-						XmlNode temp;
-						XmlNodeList xnl = xml.ChildNodes;
+						XmlNode node;
+						XmlNodeList nodeList = xml.ChildNodes;
 
-						for (int i = 0; i < xnl.Count; i++) {
-								temp = xnl.Item(i);
+						for (int i = 0; i < nodeList.Count; i++) {
+								node = nodeList.Item(i);
 
-								if (temp.Attributes != null && temp.Attributes ["name"] != null && temp.Attributes ["name"].Value == "information") {
+								if (node.Attributes != null && node.Attributes ["name"] != null && node.Attributes ["name"].Value == "information") {
 										try {
-												XmlNodeList xnl2 = temp.SelectNodes ("arguments") [0].ChildNodes;    
+												XmlNodeList argumentNodes = node.SelectNodes ("arguments") [0].ChildNodes;    
 
 												// Expects width, height and name in that order. The
 												// name is read but not returned.
-												if (xnl2.Count < 3)
+												if (argumentNodes.Count < 3)
 														return false;
 
-												// If parsing y fails after x succeeded, x has
+												// If parsing height fails after width succeeded, width has
 												// already been overwritten even though the method
 												// goes on to return false.
-												x = int.Parse(xnl2 [0].InnerText);
-												y = int.Parse(xnl2 [1].InnerText);
-												string deviceName = xnl2 [2].InnerText;
+												width = int.Parse(argumentNodes [0].InnerText);
+												height = int.Parse(argumentNodes [1].InnerText);
+												string deviceName = argumentNodes [2].InnerText;
 
 												return true;
 										}

@@ -291,9 +291,9 @@ namespace RALNOLIO.Multitouch.Client {
 	internal partial class DataReceivedEventArgs : SocketEventArgs {
         private String text;
 
-        public DataReceivedEventArgs(String tex, System.Net.Sockets.Socket socket)
+        public DataReceivedEventArgs(String text, System.Net.Sockets.Socket socket)
             : base(socket) {
-			this.text = tex;
+			this.text = text;
 		}
 		public String Text {
 			get {
@@ -571,21 +571,20 @@ namespace RALNOLIO.Multitouch.Client {
 
                 XmlNode node = nodeList.Item(i);
                 if (node.Attributes != null && node.Attributes["name"] != null) {
-                    String ss = node.Attributes["name"].Value;
-                    if (ss == "frame") {
+                    String name = node.Attributes["name"].Value;
+                    if (name == "frame") {
                         try {
                             XmlNodeList argumentNodeList = node.SelectNodes("arguments")[0].ChildNodes;
 
                             // The touches are expected in the third child of the arguments node.
-                            XmlNode arg_ = argumentNodeList.Item(2);
+                            XmlNode touchesNode = argumentNodeList.Item(2);
 
-                            XmlNodeList propertyNodeList = arg_.SelectNodes("property");
+                            XmlNodeList propertyNodeList = touchesNode.SelectNodes("property");
                             for (int j = 0; j < propertyNodeList.Count; j++) {
                                 XmlNode pNode = propertyNodeList.Item(j);
                                 XmlNodeList vectorList = pNode.SelectNodes("array")[0].ChildNodes;
 
-                                int k = 0;
-                                int id = Int32.Parse(vectorList[k++].InnerText);
+                                int id = Int32.Parse(vectorList[0].InnerText);
                                 // IDs outside 0..32 would index past the blob arrays, so those
                                 // touches are skipped.
                                 if (id < 0 || id >= TouchOptions.INPUT_COUNT_UPPERLIMIT)
@@ -607,16 +606,16 @@ namespace RALNOLIO.Multitouch.Client {
                         }
 
                         UpdateFrameTouchData(0, 0, TouchCollections);
-                    } else if (ss == "resolution") {
+                    } else if (name == "resolution") {
                         if (!TouchOptions.TO_SET_RAWDATA_RESOLUTION) {
                             int width = 0, height = 0;
                             if (MTSocketServer.Instance.ParserXml2Resolution(XmlData, ref width, ref height))
                                 TouchEntry.OnResolutionUpdate(width, height);
                         }
-                    } else if (ss == "information") {
-                        int maxTouchCount = 0, maxTouchHistoryLength = 0;
-                        if (MTSocketServer.Instance.ParserXml2DeviceInfo(XmlData, ref maxTouchCount, ref maxTouchHistoryLength))
-                            TouchEntry.OnDeviceInfoUpdate(maxTouchCount, maxTouchHistoryLength);
+                    } else if (name == "information") {
+                        int screenWidth = 0, screenHeight = 0;
+                        if (MTSocketServer.Instance.ParserXml2DeviceInfo(XmlData, ref screenWidth, ref screenHeight))
+                            TouchEntry.OnDeviceInfoUpdate(screenWidth, screenHeight);
                     }
                 }
             }

@@ -150,21 +150,21 @@ namespace RALNOLIO.Multitouch
 			}
 
 			// compute point movement
-			Point p1_2 = TouchUtil.Interpolate(p1, p3, 0.5);
-			Point p3_4 = TouchUtil.Interpolate(p2, p4, 0.5);
-			_translateVelocity.X = p1_2.X - p3_4.X;
-			_translateVelocity.Y = p1_2.Y - p3_4.Y;
+			Point mid1_3 = TouchUtil.Interpolate(p1, p3, 0.5);
+			Point mid2_4 = TouchUtil.Interpolate(p2, p4, 0.5);
+			_translateVelocity.X = mid1_3.X - mid2_4.X;
+			_translateVelocity.Y = mid1_3.Y - mid2_4.Y;
 
 			// compute zoom
-			double d1_2 = (Point.Subtract(p2, p4)).Length;
-			double d3_4 = (Point.Subtract(p1, p3)).Length;
+			double dist2_4 = (Point.Subtract(p2, p4)).Length;
+			double dist1_3 = (Point.Subtract(p1, p3)).Length;
 			// Relative change in distance, e.g. 12 after 10 gives 0.2; if p2 equals p4, the
 			// division is by zero.
-			_scaleVelocity = d3_4 / d1_2 - 1.0;
+			_scaleVelocity = dist1_3 / dist2_4 - 1.0;
 
 			// compute rotation
-			double ang = Math.Atan2(p1.Y - p1_2.Y, p1.X - p1_2.X);
-			double ang2 = Math.Atan2(p2.Y - p3_4.Y, p2.X - p3_4.X);
+			double ang = Math.Atan2(p1.Y - mid1_3.Y, p1.X - mid1_3.X);
+			double ang2 = Math.Atan2(p2.Y - mid2_4.Y, p2.X - mid2_4.X);
 
 			// pythagorean theorem can't distinguish between 
 			// counterclockwise and clockwise, so determine it clockwise
@@ -176,7 +176,7 @@ namespace RALNOLIO.Multitouch
 			} else if ((ang - ang2 < (-Math.PI))) {
 				clockwise = true;
 			} else {
-				clockwise = (ang > ang2) ? true : false;
+				clockwise = ang > ang2;
 			}
 
 			// if moving apart, delta theta is +ve

@@ -137,35 +137,35 @@ namespace RALNOLIO.Multitouch
         {
             // Angle in degrees, -180..180, with Y pointing down. For example, (1,1) gives 45,
             // which is DOWNRIGHT, and (0,-1) gives -90, which is UP.
-            double threshold = Math.Atan2(vect.Y, vect.X) * RADIAN2DEGREEFACTOR;
+            double angle = Math.Atan2(vect.Y, vect.X) * RADIAN2DEGREEFACTOR;
 
             Direction d = Direction.UP;
 
-            if (threshold > -22.5 && threshold <= 22.5)
+            if (angle > -22.5 && angle <= 22.5)
             {
                 d = Direction.RIGHT;
             }
-            else if (threshold > 22.5 && threshold <= 67.5)
+            else if (angle > 22.5 && angle <= 67.5)
             {
                 d = Direction.DOWNRIGHT;
             }
-            else if (threshold > 67.5 && threshold <= 112.5)
+            else if (angle > 67.5 && angle <= 112.5)
             {
                 d = Direction.DOWN;
             }
-            else if (threshold > 112.5 && threshold <= 157.5)
+            else if (angle > 112.5 && angle <= 157.5)
             {
                 d = Direction.DOWNLEFT;
             }
-            else if (threshold > -67.5 && threshold <= -22.5)
+            else if (angle > -67.5 && angle <= -22.5)
             {
                 d = Direction.UPRIGHT;
             }
-            else if (threshold > -112.5 && threshold <= -67.5)
+            else if (angle > -112.5 && angle <= -67.5)
             {
                 d = Direction.UP;
             }
-            else if (threshold > -157.5 && threshold <= -112.5)
+            else if (angle > -157.5 && angle <= -112.5)
             {
                 d = Direction.UPLEFT;
             }

@@ -97,15 +97,15 @@ namespace RALNOLIO.Multitouch
 		// Unity Client
 		public TouchEventArgs(int touchID, int frameID, 
 								int x, int y, int lastX, int lastY, int w, int h,
-								bool b, bool c)
+								bool isMoving, bool isTimeSpanMoving)
 			: base(x, y)
 		{
 			// Direction, velocity, angle and multi-touch flag keep their default values with this
 			// constructor.
 			this.TouchID = touchID;
 			this.FrameID = frameID;
-			this.IsMoving = b;
-			this.IsTimeSpanMoving = c;
+			this.IsMoving = isMoving;
+			this.IsTimeSpanMoving = isTimeSpanMoving;
 
 			this._x = x;
 			this._y = y;

@@ -40,7 +40,7 @@ namespace RALNOLIO.Multitouch {
                 blobs[touchId].Width = ww;
                 blobs[touchId].Height = hh;
                 blobs[touchId].FrameID = frameId;
-                blobs[touchId].UP = Camera.main.ScreenToWorldPoint (new Vector3((float)xx, (float)yy));
+                blobs[touchId].UP = Camera.main.ScreenToWorldPoint (new Vector3(xx, yy));
             }
             else {
                 touchIDs.Add(touchId);

@@ -28,7 +28,7 @@ namespace RALNOLIO.Multitouch {
             this.DownY = yy;
             // Down, current and last world points all start at the first contact, so the first
             // move delta is measured from there.
-            this.DownUP = this.UP = this.LastUP = Camera.main.ScreenToWorldPoint (new Vector3((float)xx, (float)yy));
+            this.DownUP = this.UP = this.LastUP = Camera.main.ScreenToWorldPoint (new Vector3(xx, yy));
 
             this.IsMoving = false;
 

@@ -16,7 +16,7 @@ namespace RALNOLIO.Multitouch {
 		/// Touch IDs index this array directly, so they must lie in 0..32; the parser drops IDs
 		/// outside that range.
 		/// </summary>
-		internal static BlobInfo[] blobs = new BlobInfo[33];
+		internal static BlobInfo[] blobs = new BlobInfo[TouchOptions.INPUT_COUNT_UPPERLIMIT];
 
         /// <summary>
         /// Update the touch info
@@ -40,7 +40,7 @@ namespace RALNOLIO.Multitouch {
                 blobs[touchId].Width = ww;
                 blobs[touchId].Height = hh;
                 blobs[touchId].FrameID = frameId;
-                blobs[touchId].UP = Camera.main.ScreenToWorldPoint (new Vector3((float)xx, (float)yy));
+                blobs[touchId].UP = Camera.main.ScreenToWorldPoint (new Vector3(xx, yy));
             }
             else {
                 touchIDs.Add(touchId);
@@ -82,7 +82,7 @@ namespace RALNOLIO.Multitouch {
         /// count as not moved; a move of 5 on either axis counts as moved.
         /// </summary>
         public static bool HasNotMoved(double x1, double y1, double x2, double y2, double threshold ) {
-            return System.Math.Abs(x1 - x2) < threshold && System.Math.Abs(y1 - y2) < threshold;
+            return Math.Abs(x1 - x2) < threshold && Math.Abs(y1 - y2) < threshold;
         }
     }
 }

@@ -111,19 +111,19 @@ public class CommonVariables
 		private static int itemNumber = 1000;
 		
 		//开启或关闭所有update方法
-		public static void isEnableAllUpdate(bool flag){
+		public static void isEnableAllUpdate(bool enabled){
 			// Sets every per-script update flag at once, so a newly added flag must also be listed
 			// here or it will not follow this switch.
-			isChangeShapeUpdate = flag;
-			isControlCameraUpdate = flag;
-			isDealWithBigPointUpdate = flag;
-			isGUITouchUpdate = flag;
-			isMenuTouchUpdate = flag;
-			isRemoteControlUpdate = flag;
-			isRotatingRibbonUpdate = flag;
-			isShowingPlaneUpdate = flag;
-			isSmartCrystalUpdate = flag;
-			isZoomingStateUpdate = flag;
+			isChangeShapeUpdate = enabled;
+			isControlCameraUpdate = enabled;
+			isDealWithBigPointUpdate = enabled;
+			isGUITouchUpdate = enabled;
+			isMenuTouchUpdate = enabled;
+			isRemoteControlUpdate = enabled;
+			isRotatingRibbonUpdate = enabled;
+			isShowingPlaneUpdate = enabled;
+			isSmartCrystalUpdate = enabled;
+			isZoomingStateUpdate = enabled;
 		}
 		//初始化公共变量，动态获取资源，即贴图
 		public static void InitCommonVariable (int mUid) {
@@ -314,9 +314,9 @@ public class CommonVariables
 				Stopwatch watch = new Stopwatch();
 				watch.Start();
 				byte[] readBytes = File.ReadAllBytes(GetHashFilePath("C:\\Crystal_Presentation_3D\\DATA\\", mHashString));
-				LZ4Sharp.ILZ4Decompressor compressor = LZ4Sharp.LZ4DecompressorFactory.CreateNew();
+				LZ4Sharp.ILZ4Decompressor decompressor = LZ4Sharp.LZ4DecompressorFactory.CreateNew();
 
-				byte[] uncompressed = compressor.Decompress(readBytes);
+				byte[] uncompressed = decompressor.Decompress(readBytes);
 				LoadedTexture[count] = TCUtility.LoadTextureFromRGBFileEx3(uncompressed, out showRatio);
 				watch.Stop();
 				watch.Reset();

@@ -9,9 +9,9 @@ public class ControlAnim
 		static GameObject mGameObject;
 		static Vector3 diffPosition;
 
-		static Vector3 Position, Position1;
+		static Vector3 Position, startPosition;
 		static Vector3 deltaPosition, currentPosition, deltaPositionPerMill;
-		static Quaternion Rotation, Rotation1;
+		static Quaternion targetRotation, startRotation;
 		static Quaternion deltaRotation, currentRotation, deltaRotationPerMill;
 
 		static float deltaTime, animTime;
@@ -21,8 +21,8 @@ public class ControlAnim
 		public static void InitTransform (Transform mTransform, bool back, float alpha) {//读取需要的数据
 				mCreateObjects = GameObject.Find ("Plane_Assy").transform.GetComponent<CreateObjects> ();
 				mGameObject = GameObject.Find ("Fake_Anim_Object");
-				Position1 = mTransform.position;//这是当前状态
-				Rotation1 = mTransform.rotation;
+				startPosition = mTransform.position;//这是当前状态
+				startRotation = mTransform.rotation;
 				// The clip length is in seconds, so animTime is in milliseconds. For example, 0.5
 				// s gives 500.
 				animTime = mGameObject.animation ["Test Out"].length * 1000f;
@@ -30,11 +30,11 @@ public class ControlAnim
 		{//动画播放的目标状态
 					// The jump-out target is (0, 0.347, 5.05), expressed as an offset from the
 					// plane's current position.
-					deltaPosition.x = 0.0f - Position1.x;
-					deltaPosition.y = 0.3470f - Position1.y;
-					deltaPosition.z = 5.05f - Position1.z;
+					deltaPosition.x = 0.0f - startPosition.x;
+					deltaPosition.y = 0.3470f - startPosition.y;
+					deltaPosition.z = 5.05f - startPosition.z;
 					// Facing the viewer there, as a near plane at angle 0.
-					Rotation = Quaternion.identity;
+					targetRotation = Quaternion.identity;
 				}
 		else 
 		{//动画播放的目标状态
@@ -43,17 +43,17 @@ public class ControlAnim
 					deltaPosition.x = 0.0f;
 					deltaPosition.y = 0.0f;
 					deltaPosition.z = 0.0f;
-					Rotation = Rotation1;
+					targetRotation = startRotation;
 				}
 				// This is the offset covered per millisecond. For example, a z offset of 2 over
 				// 500 ms gives 0.004 per ms.
 				deltaPositionPerMill.x = deltaPosition.x / animTime;
 				deltaPositionPerMill.y = deltaPosition.y / animTime;
 				deltaPositionPerMill.z = deltaPosition.z / animTime;
-				deltaRotation.x = Rotation.x - Rotation1.x;
-				deltaRotation.y = Rotation.y - Rotation1.y;
-				deltaRotation.z = Rotation.z - Rotation1.z;
-				deltaRotation.w = Rotation.w - Rotation1.w;
+				deltaRotation.x = targetRotation.x - startRotation.x;
+				deltaRotation.y = targetRotation.y - startRotation.y;
+				deltaRotation.z = targetRotation.z - startRotation.z;
+				deltaRotation.w = targetRotation.w - startRotation.w;
 				deltaRotationPerMill.x = deltaRotation.x / animTime;
 				deltaRotationPerMill.y = deltaRotation.y / animTime;
 				deltaRotationPerMill.z = deltaRotation.z / animTime;

@@ -308,24 +308,24 @@ public class ChangeShape : MonoBehaviour {
 		}
 		
 //		调整相对转动角度
-		int num = CommonVariables.picNumOnNearPlane[1];
-		// Converts the near-plane slot of picNumOnNearPlane[1] from radians to degrees. Slot num
+		int nearSlot = CommonVariables.picNumOnNearPlane[1];
+		// Converts the near-plane slot of picNumOnNearPlane[1] from radians to degrees. Slot nearSlot
 		// sits (num-1) * averageAngleNear around the ring.
-		float angle1 = (float)((num-1)*CommonVariables.averageAngleNear*360)/(2*Mathf.PI);
+		float slotAngle = ((nearSlot-1)*CommonVariables.averageAngleNear*360)/(2*Mathf.PI);
 
-		float angle2 = rotatedObject.transform.rotation.eulerAngles.y;
+		float currentAngle = rotatedObject.transform.rotation.eulerAngles.y;
 		
-		// Brings the current y angle to within 180 degrees of angle1, so the turn below takes the
-		// short way. For example, with angle1 = 0, a y of 350 becomes -10 and the ring turns +10.
-		if(angle2 > angle1+180){
-			angle2 -= 360;
+		// Brings the current y angle to within 180 degrees of slotAngle, so the turn below takes the
+		// short way. For example, with slotAngle = 0, a y of 350 becomes -10 and the ring turns +10.
+		if(currentAngle > slotAngle+180){
+			currentAngle -= 360;
 		}
-		while(angle2 + 180 < angle1)
+		while(currentAngle + 180 < slotAngle)
 		{
-			angle2 +=360;
+			currentAngle +=360;
 		}
 		
-		float angle = -angle2;
+		float angle = -currentAngle;
 		
 		// Tells the touch handler which way the ring is turning. A zero turn counts as false.
 		if (angle > 0) {
@@ -595,17 +595,17 @@ public class ChangeShape : MonoBehaviour {
 			// Keeps the wall spinning while the page changes. ChangeToWall3_Itween clears the
 			// flag.
 			rotateFlag = true;
-			int num = 0;
+			int panelCount = 0;
 			// Going back always shows 12 panels, so all 12 are collapsed even when fewer are shown
 			// now.
 			if(type == 3 && CommonVariables.wallPlaneNumberNow < 12)
 			{
-				num = 12;
+				panelCount = 12;
 			}else
 			{
-				num = CommonVariables.wallPlaneNumberNow;
+				panelCount = CommonVariables.wallPlaneNumberNow;
 			}
-			for (int i = 1; i <= num; i++) {
+			for (int i = 1; i <= panelCount; i++) {
 				tmpNumber = 0.1f*i;
 				delayTime = 0.05f*i;
 				mPlane = GameObject.Find ("Plane_Wall_" + i);

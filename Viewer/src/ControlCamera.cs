@@ -21,7 +21,7 @@ public class ControlCamera : MonoBehaviour {
 	/// </summary>
 	float angleCounter;//减少y轴范围
 
-	Vector3 normalize;
+	Vector3 pitchAxis;
 	Vector3 cameraPosition;
 	
 	float beginDistance;//计算拉伸开始距离
@@ -30,7 +30,7 @@ public class ControlCamera : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		normalize = new Vector3(0,0,0);
+		pitchAxis = new Vector3(0,0,0);
 		angleCounter = 0;
 		beginDistance = 0;
 		mSmartCrystalControl = GameObject.Find ("Initial_All").transform.GetComponent<SmartCrystalControl>();
@@ -50,8 +50,8 @@ public class ControlCamera : MonoBehaviour {
 				if (!(angleCounter > 12 && mainSpeedY > 0) && !(angleCounter < -12 && mainSpeedY < 0)){
 					// This axis is horizontal and perpendicular to the view direction, so rotating
 					// about it pitches the camera.
-					normalize = Vector3.Cross(Vector3.up, RelativePoint.transform.position - transform.position);
-					transform.RotateAround(RelativePoint.transform.position, normalize, mainSpeedY);
+					pitchAxis = Vector3.Cross(Vector3.up, RelativePoint.transform.position - transform.position);
+					transform.RotateAround(RelativePoint.transform.position, pitchAxis, mainSpeedY);
 					angleCounter+=mainSpeedY;
 				}
 			}
@@ -145,10 +145,10 @@ public class ControlCamera : MonoBehaviour {
 		cameraPosition = RelativePoint.transform.position - transform.position;
 		// Gives the distance to the pivot after the move. For example, distance 6 and scale 1.1
 		// moves 0.6 closer, to 5.4.
-		float disTmp = (cameraPosition - (Vector3.Normalize(cameraPosition)* cameraPosition.magnitude * (pinchScale - 1))).magnitude;
+		float newDistance = (cameraPosition - (Vector3.Normalize(cameraPosition)* cameraPosition.magnitude * (pinchScale - 1))).magnitude;
 		// Blocks zooming in below 3 or out beyond 10, but still allows movement back toward the
 		// range.
-		if ((disTmp < 3 && pinchScale>1) || (disTmp > 10 && pinchScale<1)){}
+		if ((newDistance < 3 && pinchScale>1) || (newDistance > 10 && pinchScale<1)){}
 		else{
 			transform.position = transform.position + Vector3.Normalize(cameraPosition)* cameraPosition.magnitude * (pinchScale - 1);
 		}

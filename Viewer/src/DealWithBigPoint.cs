@@ -119,7 +119,7 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 		mCrystalControl = this.transform.GetComponent<SmartCrystalControl>();
 
 		///导入配置文件参数
-		MAX_WAIT_TIME_FOR_PEN_DOWN = (int)CommonVariables.penWaitTime;
+		MAX_WAIT_TIME_FOR_PEN_DOWN = CommonVariables.penWaitTime;
 		MAX_PEN_BLOB_WIDTH = CommonVariables.penMaxWidth;
 		MIN_FINGER_BLOB_HEIGHT = CommonVariables.fingerMinHeight;
 
@@ -127,7 +127,7 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 		TouchOptions.MoveDistThreshold = 0;
 
 		///init PQ lib
-		RALNOLIO.Multitouch.MultiTouch.Init(this);
+		MultiTouch.Init(this);
 
 		///init drag2's smart crystal
 		bool ret = InitCrystalHelper();
@@ -290,8 +290,7 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 	{
 		// DateTime ticks are 100 ns, so 10000 ticks make 1 ms. This is wall-clock time and moves
 		// if the system clock changes.
-		long clockTime = DateTime.Now.Ticks / 10000; //to ms
-		return clockTime;
+		return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond; //to ms
 	}
 
 	float GetPhysicalWidth(TouchEventArgs touchEvent)
@@ -371,13 +370,13 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 		}
 
 		TouchEventArgs downPos = m_blobDownPos[touchEvent.TouchID];
-		double xWidth = Math.Abs(touchEvent.X - downPos.X);
-		double yWidth = Math.Abs(touchEvent.Y - downPos.Y);
+		double xDistance = Math.Abs(touchEvent.X - downPos.X);
+		double yDistance = Math.Abs(touchEvent.Y - downPos.Y);
 		// Integer division below: a 21 px blob allows 10 px of travel.
-		int tempWidth = Math.Max(downPos.Width, touchEvent.Width);
-		int tempHeight = Math.Max(downPos.Height, touchEvent.Height);
+		int maxWidth = Math.Max(downPos.Width, touchEvent.Width);
+		int maxHeight = Math.Max(downPos.Height, touchEvent.Height);
 
-		if(xWidth > tempWidth / 2 || yWidth > tempHeight / 2)
+		if(xDistance > maxWidth / 2 || yDistance > maxHeight / 2)
 		{
 			return false;
 		}
@@ -417,9 +416,7 @@ public class DealWithBigPoint : MonoBehaviour, ITouchManager
 			blobHeight = temp;
 		}
 
-		bool isNotPen = blobWidth > MAX_PEN_BLOB_WIDTH && blobHeight > MIN_FINGER_BLOB_HEIGHT;
-
-		return isNotPen;
+		return blobWidth > MAX_PEN_BLOB_WIDTH && blobHeight > MIN_FINGER_BLOB_HEIGHT;
 	}
 
 	int GetCrystalBlobLevel(TouchEventArgs touchEvent)

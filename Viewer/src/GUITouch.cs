@@ -21,8 +21,8 @@ public class GUITouch : MonoBehaviour
     private int pptCount;
     private bool previousAnimationState;
     private bool destoryMenus;
-    private bool mFlagPre;
-    private bool mFlagNext;
+    private bool isJumpAfterPreviousSet;
+    private bool isJumpAfterNextSet;
     private int Counter;
     private string myHittedObject;
     public bool IsOut
@@ -52,12 +52,12 @@ public class GUITouch : MonoBehaviour
 
     private void Update()
     {
-        if (CommonVariables.isGUITouchUpdate == true)
+        if (CommonVariables.isGUITouchUpdate)
         {
             // Menu bars are destroyed only on the frame the closing animation stops (playing last
             // frame, not playing now) and only after MenuDisappear asked for it, so the bars stay
             // visible while the menu slides shut.
-            if (previousAnimationState == true && GameObject.Find("Select_PPT_MenuGroup").animation.isPlaying == false && destoryMenus == true)
+            if (previousAnimationState && GameObject.Find("Select_PPT_MenuGroup").animation.isPlaying == false && destoryMenus)
             {
                 for (int i = 1; i <= CommonVariables.currentMenuItems; i++)
                 {
@@ -77,7 +77,7 @@ public class GUITouch : MonoBehaviour
             // Paging runs one frame after CheckNextPage asked for it, so the jump-back started
             // there has already begun before the next plane jumps out. It looks for the near plane
             // (slots 1..5) that holds the page after the one showing.
-            if (CommonVariables.PPTStatus == showStatus.rotatingRibbon && isJumpNearNext == true)
+            if (CommonVariables.PPTStatus == showStatus.rotatingRibbon && isJumpNearNext)
             {
                 for (int i = 1; i <= 5; i++)
                 {
@@ -89,17 +89,17 @@ public class GUITouch : MonoBehaviour
                 }
                 isJumpNearNext = false;
             }
-            if (CommonVariables.PPTStatus == showStatus.combineState && isJumpNearNext == true)
+            if (CommonVariables.PPTStatus == showStatus.combineState && isJumpNearNext)
             {
                 // On the last of the 12 wall planes, with more pages left, the wall is rotated to
                 // the next set first. Plane_Wall_1 then jumps out once the rotation finishes
-                // (mFlagNext below).
+                // (isJumpAfterNextSet below).
                 if (CommonVariables.showingPlaneNum == (CommonVariables.pictureNoOnFirstPlane + 11)
                     && CommonVariables.wallPlaneNumberNow == 12
                     && CommonVariables.picNumber > (CommonVariables.pictureNoOnFirstPlane + 11))
                 {
                     mChangeShape.ChangeToCircle1_Itween(2);
-                    mFlagNext = true;
+                    isJumpAfterNextSet = true;
                 }
                 else
                 {
@@ -112,13 +112,13 @@ public class GUITouch : MonoBehaviour
             }
             // This waits on RotateFlag so the next page jumps out only after
             // ChangeToCircle1_Itween has finished turning the wall.
-            if (mFlagNext == true && mChangeShape.RotateFlag == false)
+            if (isJumpAfterNextSet && mChangeShape.RotateFlag == false)
             {
                 mShowTouch.WallPlaneJumpOutActions("Plane_Wall_1", 2.0f);
-                mFlagNext = false;
+                isJumpAfterNextSet = false;
             }
 
-            if (CommonVariables.PPTStatus == showStatus.rotatingRibbon && isJumpNearPrevious == true)
+            if (CommonVariables.PPTStatus == showStatus.rotatingRibbon && isJumpNearPrevious)
             {
                 for (int i = 1; i <= 5; i++)
                 {
@@ -130,7 +130,7 @@ public class GUITouch : MonoBehaviour
                 }
                 isJumpNearPrevious = false;
             }
-            if (CommonVariables.PPTStatus == showStatus.combineState && isJumpNearPrevious == true)
+            if (CommonVariables.PPTStatus == showStatus.combineState && isJumpNearPrevious)
             {
                 // On the first plane of a set that isn't the first set, the wall turns back to the
                 // earlier set and Plane_Wall_12 jumps out afterwards. Touch transmission is turned
@@ -139,7 +139,7 @@ public class GUITouch : MonoBehaviour
                 {
                     CommonVariables.canTransmitTouch = false;
                     mChangeShape.ChangeToCircle1_Itween(3);
-                    mFlagPre = true;
+                    isJumpAfterPreviousSet = true;
                 }
                 else
                 {
@@ -149,15 +149,15 @@ public class GUITouch : MonoBehaviour
                 }
                 isJumpNearPrevious = false;
             }
-            if (mFlagPre == true && mChangeShape.RotateFlag == false)
+            if (isJumpAfterPreviousSet && mChangeShape.RotateFlag == false)
             {
                 mShowTouch.WallPlaneJumpOutActions("Plane_Wall_12", 2.0f);
-                mFlagPre = false;
+                isJumpAfterPreviousSet = false;
             }
 
             // A remote reload selects the bar whose bid matches the uploaded uid. If none matches,
             // selectedBar keeps its old value.
-            if (CommonVariables.isRemoteControlReload == true)
+            if (CommonVariables.isRemoteControlReload)
             {
                 GetDataJson.connectToServer(mCreateObjects.Host, AsynchronousSocket.mUserName, AsynchronousSocket.mPassword);
                 GetDataJson.getUidOfUser();
@@ -174,7 +174,7 @@ public class GUITouch : MonoBehaviour
                     changeStatusByList(CommonVariables.selectedBar, CommonVariables.mobileUploadUid, GetDataJson.bidList.Count);
                 }
                 
-                if (isOut == true)
+                if (isOut)
                 {
                     MenuDisappear();
                 }
@@ -184,12 +184,12 @@ public class GUITouch : MonoBehaviour
             // This check comes before the startDestory block, so a reload that startDestory begins
             // runs InitialDuringReloading on the next frame, one frame after the old scene is
             // destroyed.
-            if (startRemoteReload == true)
+            if (startRemoteReload)
             {
                 startRemoteReload = false;
                 InitialDuringReloading();
             }
-            if (startDestory == true)
+            if (startDestory)
             {
                 // All other updates are paused except this script and the menu touch, so nothing
                 // reads the planes or textures while they are being destroyed.
@@ -225,7 +225,7 @@ public class GUITouch : MonoBehaviour
         //set ppt's plane's property
         PQUtility.ToggleRenderers(GameObject.Find("Refresh_mask_Temp"), true);
         PQUtility.ToggleRenderers(GameObject.Find("Connect_Server"), false);
-        if (isOut == true)
+        if (isOut)
         {
             MenuDisappear();
         }
@@ -371,11 +371,11 @@ public class GUITouch : MonoBehaviour
     {
         
         string nameOfObject = PQUtility.FindHitedGameObject(fingerPos, "GUI", "bottom ui Camera");
-        if (nameOfObject == "Arrow_1" && CommonVariables.isAllowArrow == true)
+        if (nameOfObject == "Arrow_1" && CommonVariables.isAllowArrow)
         {
             if (CommonVariables.BeforeJumpOutStatus == showStatus.rotatingRibbon)
             {
-                if (CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+                if (CommonVariables.isComment && CommonVariables.isPenComment)
                 {
                     CommonVariables.isComment = false;
                     mControlComment.StopPaint();
@@ -386,7 +386,7 @@ public class GUITouch : MonoBehaviour
             }
             if (CommonVariables.BeforeJumpOutStatus == showStatus.combineState)
             {
-                if (CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+                if (CommonVariables.isComment && CommonVariables.isPenComment)
                 {
                     CommonVariables.isComment = false;
                     mControlComment.StopPaint();
@@ -401,11 +401,11 @@ public class GUITouch : MonoBehaviour
     public void CheckPreviousPage(Vector2 fingerPos, bool isSwipe)
     {
         string nameOfObject = PQUtility.FindHitedGameObject(fingerPos, "GUI", "bottom ui Camera");
-        if (nameOfObject == "Arrow_2" && CommonVariables.isAllowArrow == true)
+        if (nameOfObject == "Arrow_2" && CommonVariables.isAllowArrow)
         {
             if (CommonVariables.BeforeJumpOutStatus == showStatus.rotatingRibbon)
             {
-                if (CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+                if (CommonVariables.isComment && CommonVariables.isPenComment)
                 {
                     CommonVariables.isComment = false;
                     mControlComment.StopPaint();
@@ -415,7 +415,7 @@ public class GUITouch : MonoBehaviour
             }
             if (CommonVariables.BeforeJumpOutStatus == showStatus.combineState)
             {
-                if (CommonVariables.isComment == true && CommonVariables.isPenComment == true)
+                if (CommonVariables.isComment && CommonVariables.isPenComment)
                 {
                     CommonVariables.isComment = false;
                     mControlComment.StopPaint();
@@ -430,8 +430,8 @@ public class GUITouch : MonoBehaviour
     public void CheckReload(Vector2 fingerPos)
     {
         string nameOfObject = PQUtility.FindHitedGameObject(fingerPos, "GUI", "bottom ui Camera");
-        string nameOfObject1 = PQUtility.FindHitedGameObject(fingerPos, "GUI_Background", "bottom ui Camera");
-        string nameOfObject2 = PQUtility.FindHitedGameObject(fingerPos, "Masks", "UI_Depth_Mask_Camera");
+        string backgroundName = PQUtility.FindHitedGameObject(fingerPos, "GUI_Background", "bottom ui Camera");
+        string maskName = PQUtility.FindHitedGameObject(fingerPos, "Masks", "UI_Depth_Mask_Camera");
 
         Debug.Log(nameOfObject);
         if (nameOfObject == "Select_Button")
@@ -452,7 +452,7 @@ public class GUITouch : MonoBehaviour
         }
         // A bar hit only counts when the depth-mask camera reports nothing under the finger, so
         // bars hidden behind the mask while the menu slides are ignored.
-        if (nameOfObject != null && nameOfObject.Contains("Select_PPT_bar") && nameOfObject2 == null)
+        if (nameOfObject != null && nameOfObject.Contains("Select_PPT_bar") && maskName == null)
         {
             // Bar objects are named "Select_PPT_bar" plus a 1-based index, so the digits start
             // after those 14 characters and one is subtracted to get a 0-based list index. For
@@ -475,7 +475,7 @@ public class GUITouch : MonoBehaviour
             isOut = false;
         }
         // Touching outside both the GUI and its background closes an open menu.
-        if (nameOfObject1 == null && nameOfObject == null && isOut == true)
+        if (backgroundName == null && nameOfObject == null && isOut)
         {
             MenuDisappear();
             isOut = false;

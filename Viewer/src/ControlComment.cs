@@ -51,9 +51,9 @@ public class ControlComment : MonoBehaviour {
 	}
 	
 	//call this API at ControlLine 
-	public DrawLine getCurrentComponent (int num)
+	public DrawLine getCurrentComponent (int fingerIndex)
 	{
-		return currentComponent[num];
+		return currentComponent[fingerIndex];
 	}
 	
 	void Start () {
@@ -335,16 +335,16 @@ public class ControlComment : MonoBehaviour {
 		PQUtility.ToggleRenderers(GameObject.Find ("ButtonBG_4").gameObject, false);              //end button bottom light
 	}
 	
-	public void CreateNewDrawLine (int num) 										//create new draw line per finger
+	public void CreateNewDrawLine (int fingerIndex) 										//create new draw line per finger
 	{
 		// The counter is raised before naming, so the first line is "Draw_Line_1", matching the
 		// 1-based loops used for undo and clear.
 		CommonVariables.drawLineObjectNumber++;                                                     //create new draw line mesh
-		// num is the finger slot and must be 0 to 9 to fit the ten-entry arrays; a new line in the
-		// same slot replaces the stored reference but leaves the old object in the scene.
-		currentDrawLine[num] = (GameObject) Instantiate (DrawLinePrefab, Vector3.zero, Quaternion.Euler(Vector3.zero));
-		currentDrawLine[num].name = "Draw_Line_" + CommonVariables.drawLineObjectNumber;
-		currentDrawLine[num].transform.parent = mDrawLineSet.transform;
-		currentComponent[num] = currentDrawLine[num].GetComponent <DrawLine>();
+		// fingerIndex is the finger slot and must be 0 to 9 to fit the ten-entry arrays; a new line in
+		// the same slot replaces the stored reference but leaves the old object in the scene.
+		currentDrawLine[fingerIndex] = (GameObject) Instantiate (DrawLinePrefab, Vector3.zero, Quaternion.Euler(Vector3.zero));
+		currentDrawLine[fingerIndex].name = "Draw_Line_" + CommonVariables.drawLineObjectNumber;
+		currentDrawLine[fingerIndex].transform.parent = mDrawLineSet.transform;
+		currentComponent[fingerIndex] = currentDrawLine[fingerIndex].GetComponent <DrawLine>();
 	}
 }

@@ -128,12 +128,12 @@ public class CreateObjects : MonoBehaviour {
 
     public bool isProcessExist(string processName)
     {
-        Process[] remoteByName = Process.GetProcesses();
-        foreach (Process remote in remoteByName)
+        Process[] processes = Process.GetProcesses();
+        foreach (Process process in processes)
         {
             try
             {
-                if (!remote.HasExited && remote.ProcessName == processName)
+                if (!process.HasExited && process.ProcessName == processName)
                 {
                     return true;
                 }
@@ -514,8 +514,7 @@ public class CreateObjects : MonoBehaviour {
         if (!File.Exists(dataPath))
         {
             Directory.CreateDirectory(Application.dataPath + "//Config");
-            XmlDeclaration xmldecl;
-            xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
+            XmlDeclaration xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
             xmlDoc.AppendChild(xmldecl);
 
             XmlElement pqElement = xmlDoc.CreateElement("pq_3dppt");

@@ -102,7 +102,7 @@ public class FileList : PQBehaviour {
 			// stay in order and one file at a time.
 			GeneratePNGWithSize(Path.GetFileName(name), Application.dataPath+ "//Config//title.png", 1700, 256);
 			currentFile.transform.FindChild("pCube1").renderer.material.mainTexture = 
-				(Texture)PQUtility.LoadFileTexutreARGBWinNT(Application.dataPath+ "//Config//title.png");
+				PQUtility.LoadFileTexutreARGBWinNT(Application.dataPath+ "//Config//title.png");
 			// The hit object is renamed to the full path, which the tap handler matches against
 			// savedFileName.
 			currentFile.transform.FindChild("pCube1").gameObject.name = name;

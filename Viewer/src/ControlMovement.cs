@@ -77,7 +77,7 @@ public class ControlMovement : MonoBehaviour {
 		mFrameCount = frameCount;
 		// Spreads the angle evenly over the frames, e.g. 90 over 30 frames is 3 degrees per frame;
 		// a frameCount of 0 divides by zero.
-		moveSpeed = rotateAngle / (float)frameCount;
+		moveSpeed = rotateAngle / frameCount;
 	}
 	
 	public static void StartJumpRotation(Transform mTrans, Quaternion mTo) 

@@ -342,7 +342,7 @@ public class CreateObjects : MonoBehaviour {
         calculateAngle = 0;
         // The near ring always gets exactly 5 planes showing pictures 1..5, so picNumOnNearPlane
         // is filled from index 1. Each plane steps a further -averageAngleNear from angle 0.
-        for (int position = 1; position <= (5); position++)
+        for (int position = 1; position <= 5; position++)
         {
             CommonVariables.picNumOnNearPlane[position] = position;
             mPlane = Instantiate(planeNearPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;

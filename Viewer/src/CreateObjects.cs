@@ -128,12 +128,12 @@ public class CreateObjects : MonoBehaviour {
 
     public bool isProcessExist(string processName)
     {
-        Process[] remoteByName = Process.GetProcesses();
-        foreach (Process remote in remoteByName)
+        Process[] processes = Process.GetProcesses();
+        foreach (Process process in processes)
         {
             try
             {
-                if (!remote.HasExited && remote.ProcessName == processName)
+                if (!process.HasExited && process.ProcessName == processName)
                 {
                     return true;
                 }
@@ -342,7 +342,7 @@ public class CreateObjects : MonoBehaviour {
         calculateAngle = 0;
         // The near ring always gets exactly 5 planes showing pictures 1..5, so picNumOnNearPlane
         // is filled from index 1. Each plane steps a further -averageAngleNear from angle 0.
-        for (int position = 1; position <= (5); position++)
+        for (int position = 1; position <= 5; position++)
         {
             CommonVariables.picNumOnNearPlane[position] = position;
             mPlane = Instantiate(planeNearPrefab, Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
@@ -514,8 +514,7 @@ public class CreateObjects : MonoBehaviour {
         if (!File.Exists(dataPath))
         {
             Directory.CreateDirectory(Application.dataPath + "//Config");
-            XmlDeclaration xmldecl;
-            xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
+            XmlDeclaration xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
             xmlDoc.AppendChild(xmldecl);
 
             XmlElement pqElement = xmlDoc.CreateElement("pq_3dppt");
